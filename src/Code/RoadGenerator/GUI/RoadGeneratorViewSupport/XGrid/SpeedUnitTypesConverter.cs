@@ -1,0 +1,29 @@
+using torneTec.ScenarioManagement.ScenarioAccess.Data.Core.Utils;
+using torneTec.ScenarioManagement.ScenarioAccess.Road;
+using System;
+using System.ComponentModel;
+using System.Linq;
+
+namespace torneTec.QuaraRia.RoadGenerator.GUI
+{
+    class SpeedUnitTypesConverter : TypeConverter
+    {
+        public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
+        {
+            var enums = from SpeedUnitTypes type in Enum.GetValues(typeof(SpeedUnitTypes))
+                        select type;
+
+            return new StandardValuesCollection((from type in enums
+                                                 select EnumUtil.GetEnumDisplayValue(type)).ToArray());
+        }
+        public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
+        {
+            return true;
+        }
+        public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
+        {
+            return true;
+        }
+    }
+
+}

@@ -1,0 +1,40 @@
+using System;
+using torneTec.QuaraRia.RoadGenerator.Controler;
+
+namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
+{
+    /// <summary>
+    /// Type of element selected.
+    /// </summary>
+    public enum SelectionTypes
+    {
+        /// <summary>
+        /// A segment is selected.
+        /// </summary>
+        Segment,
+        /// <summary>
+        /// A lane section is selected.
+        /// </summary>
+        LaneSection,
+        /// <summary>
+        /// A lane is selected.
+        /// </summary>
+        Lane,
+        /// <summary>
+        /// A scenery section is selected.
+        /// </summary>
+        ScenerySection,
+        /// <summary>
+        /// A surface is selected.
+        /// </summary>
+        Surface,
+        /// <summary>
+        /// A height point is selected.
+        /// </summary>
+        HeightPoint,
+        /// <summary>
+        /// A slope point is selected.
+        /// </summary>
+        LateralSlopePoint,
+    }
+}

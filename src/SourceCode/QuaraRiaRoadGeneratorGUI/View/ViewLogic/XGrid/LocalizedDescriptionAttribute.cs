@@ -1,0 +1,16 @@
+using torneTec.QuaraRia.RoadGenerator.GUI.Properties;
+using torneTec.Visualization.PropertyGrid;
+
+namespace torneTec.QuaraRia.RoadGenerator.GUI
+{
+    internal class LocalizedDescriptionAttribute : LocalizableDescriptionAttribute
+    {
+        #region Constructors
+        public LocalizedDescriptionAttribute(string DescriptionKey)
+            : base(DescriptionKey, "torneTec.QuaraRia.RoadGenerator.GUI.Properties.Resources",
+              "RoadGeneratorViewSupport")
+        {
+        }
+        #endregion Constructors
+    }
+}
