@@ -1,12 +1,11 @@
 using System;
-using torneTec.QuaraRia.RoadGenerator.Controler;
 
 namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
 {
     /// <summary>
     /// Type of element selected.
     /// </summary>
-    public enum SelectionTypes
+    public enum RoadSelectionTypes
     {
         /// <summary>
         /// A segment is selected.
@@ -36,5 +35,21 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
         /// A slope point is selected.
         /// </summary>
         LateralSlopePoint,
+        /// <summary>
+        /// A shape node is selected.
+        /// </summary>
+        Node,
+        /// <summary>
+        /// A road object is selected.
+        /// </summary>
+        Object,
+        /// <summary>
+        /// A position marker is selected.
+        /// </summary>
+        PositionMarker,
+        /// <summary>
+        /// A shape is selected.
+        /// </summary>
+        Shape,
     }
 }

@@ -6,12 +6,10 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using torneTec.QuaraRia.BaseLibraries.FrameSupport;
 using torneTec.QuaraRia.RoadGenerator.GUI.Junction;
 using torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork;
 using torneTec.QuaraRia.RoadGenerator.Messages;
 using torneTec.Common.MessageHandler;
-using torneTec.Common.MessageHandler.MessageWrapper;
 using torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.QuaraRia.RoadGenerator.GUI.Road

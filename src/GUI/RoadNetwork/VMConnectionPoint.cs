@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Text;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
-using torneTec.QuaraRia.RoadGenerator.GUI.XmlDocumentation;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Core;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;

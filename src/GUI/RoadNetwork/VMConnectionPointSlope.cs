@@ -1,7 +1,6 @@
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
-using torneTec.QuaraRia.RoadGenerator.GUI.XmlDocumentation;
 using System;
 using System.ComponentModel;
 using Resources = torneTec.QuaraRia.RoadGenerator.GUI.Properties.Resources;

@@ -1,6 +1,5 @@
 using torneTec.QuaraRia.RoadGenerator.GUI.Road;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
-using torneTec.QuaraRia.RoadGenerator.GUI.XGrid.TypeConverter;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 using System;
 using System.ComponentModel;

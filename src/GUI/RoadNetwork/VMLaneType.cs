@@ -1,5 +1,4 @@
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
-using torneTec.QuaraRia.RoadGenerator.GUI.XmlDocumentation;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Core.Utils;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 using System.ComponentModel;

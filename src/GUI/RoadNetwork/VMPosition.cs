@@ -3,7 +3,6 @@ using torneTec.Visualization.PropertyGrid;
 using System;
 using System.ComponentModel;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
-using torneTec.QuaraRia.RoadGenerator.GUI.XmlDocumentation;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 
 namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using torneTec.QuaraRia.RoadGenerator.GUI.Helper;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
+using SegmentTypes = torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces.SegmentTypes;
 
 namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using torneTec.QuaraRia.RoadGenerator.GUI.Junction;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
-using torneTec.ScenarioManagement.ScenarioAccess.Data.Core.Elements;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Core.Utils;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
 using torneTec.Visualization;

@@ -4,7 +4,6 @@ using System.IO;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
-using torneTec.QuaraRia.RoadGenerator.Interfaces;
 using Interfaces = torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 

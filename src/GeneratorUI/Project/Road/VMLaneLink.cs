@@ -7,7 +7,6 @@ using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
 using torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
-using torneTec.ScenarioManagement.ScenarioCommon.Calculators;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 

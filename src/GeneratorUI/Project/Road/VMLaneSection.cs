@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using torneTec.QuaraRia.RoadGenerator.GUI.Project;
 using torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 

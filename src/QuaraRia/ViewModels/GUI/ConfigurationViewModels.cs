@@ -6,20 +6,15 @@ using System.Linq;
 
 using DevExpress.XtraEditors.DXErrorProvider;
 
-using torneTec.Common.MessageHandling;
 using torneTec.QuaraRia.BaseLibraries.CommonUtils;
-using torneTec.QuaraRia.BaseLibraries.XGridUtils;
-using torneTec.QuaraRia.RoadGenerator.GUI.Resources;
-using torneTec.QuaraRia.RoadGenerator.GUI.Utils;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
 using torneTec.QuaraRia.RoadGenerator.ImportConfigurationData;
-using torneTec.QuaraRia.RoadGenerator.ModelAPI.Utils;
 using torneTec.QuaraRia.TrafficObjectManagerUI;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.TrafficObject;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.TrafficObject.Interfaces;
-using torneTec.ScenarioManagement.ScenarioAccess.Data.TrafficObject.Utils;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
+using PropertyGrid = torneTec.Visualization.PropertyGrid;
 
 
 namespace torneTec.QuaraRia.RoadGenerator.GUI.Configuration

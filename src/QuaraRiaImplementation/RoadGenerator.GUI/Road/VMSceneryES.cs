@@ -5,11 +5,8 @@ using System.Linq;
 using HelpIDAttribute = global::torneTec.Visualization.HelpIDAttribute;
 using torneTec.Common.Configuration;
 using torneTec.Visualization.PropertyGrid;
-using torneTec.QuaraRia.BaseLibraries.FrameSupport;
-using torneTec.QuaraRia.BaseLibraries.SynchronizationSupport;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 using torneTec.Visualization;
-using torneTec.Visualization.DependencyInject;
 
 namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
 {

@@ -1,4 +1,3 @@
-using torneTec.QuaraRia.BaseLibraries.SynchronizationSupport;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 using torneTec.Visualization;
 using System;

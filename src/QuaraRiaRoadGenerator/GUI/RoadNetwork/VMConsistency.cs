@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using torneTec.QuaraRia.RoadGenerator.GUI.Properties;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
-using torneTec.QuaraRia.RoadGenerator.GUI.XmlDocumentation;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;

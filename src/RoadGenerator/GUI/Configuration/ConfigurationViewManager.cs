@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using torneTec.QuaraRia.BaseLibraries.FrameSupport;
 using torneTec.QuaraRia.RoadGenerator.ImportConfigurationData;
 using torneTec.QuaraRia.BaseLibraries.CommonUtils;
 

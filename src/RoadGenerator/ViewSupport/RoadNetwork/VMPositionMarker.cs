@@ -2,25 +2,15 @@ using System;
 using System.ComponentModel;
 using System.Drawing.Design;
 
-using torneTec.Common.Messages;
-using torneTec.QuaraRia.RoadGenerator.GUI.PropertyGrid;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
-using torneTec.Runtime.Utility;
-using torneTec.ScenarioManagement.ScenarioCore;
-using torneTec.ScenarioManagement.ScenarioCore.Alias;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 
 using Colors = System.Drawing.Color;
-using torneTec.ScenarioManagement.ScenarioAccess.Data.Traffic;
 using torneTec.QuaraRia.RoadGenerator.Messages;
-using torneTec.QuaraRia.ImportConfigurationData;
-using torneTec.QuaraRia.ImportConfigurationData.Controls;
-using torneTec.ScenarioManagement.ScenarioAccess.Alias;
 using torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Core;
 using torneTec.ScenarioManagement.ScenarioAccess.Data;
-using torneTec.QuaraRia.RoadGenerator.GUI.Common;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
 

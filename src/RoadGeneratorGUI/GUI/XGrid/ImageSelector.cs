@@ -1,4 +1,3 @@
-using torneTec.ScenarioManagement.ScenarioAccess.ScenarioDataInterface.ScenarioInterface.ScenarioData.XGrid.RoadNetwork;
 using System;
 using System.ComponentModel;
 using System.Drawing;

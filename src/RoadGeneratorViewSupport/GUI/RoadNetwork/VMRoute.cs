@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using torneTec.Common.MessageHandlerInterfaces;
 using torneTec.QuaraRia.RoadGenerator.GUI.Properties;
 using torneTec.QuaraRia.RoadGenerator.GUI.Road;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;

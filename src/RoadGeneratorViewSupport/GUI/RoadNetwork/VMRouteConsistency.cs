@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using torneTec.Common.MessageHandlerInterfaces;
 using torneTec.QuaraRia.RoadGenerator.GUI.Properties;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Core.FactoryManager;

@@ -1,6 +1,5 @@
 namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
 {
-    using torneTec.QuaraRia.BaseLibraries.FrameSupport;
     using torneTec.QuaraRia.RoadGenerator.GUI.Road;
     using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
     using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 
-using torneTec.QuaraRia.BaseLibraries.FrameSupport;
 using torneTec.QuaraRia.RoadGenerator.GUI.Road;
 using torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork;
 

@@ -12,7 +12,6 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows;
 using System.Collections.Specialized;
-using DevExpress.Data.Extensions;
 
 namespace torneTec.QuaraRia.RoadGenerator.GUI
 {

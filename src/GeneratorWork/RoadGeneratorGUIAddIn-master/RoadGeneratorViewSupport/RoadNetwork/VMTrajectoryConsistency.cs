@@ -2,6 +2,7 @@ using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
 using System;
 using System.ComponentModel;
 using torneTec.Visualization;
+using PropertyGrid = torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
 {

@@ -66,7 +66,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
     {
       get
       {
-        return torneTec.QuaraRia.RoadGenerator.GUI.Road.SceneryTypes.Bridge;
+        return SceneryTypes.Bridge;
       }
 
       set
@@ -78,7 +78,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
     {
       get
       {
-        return torneTec.QuaraRia.RoadGenerator.GUI.Road.SceneryTypes.Bridge;
+        return SceneryTypes.Bridge;
       }
     }
 

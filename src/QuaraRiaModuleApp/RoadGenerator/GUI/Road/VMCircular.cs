@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
+using SegmentTypes = torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces.SegmentTypes;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 

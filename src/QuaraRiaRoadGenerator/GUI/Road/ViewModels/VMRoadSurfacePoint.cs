@@ -1,7 +1,6 @@
 namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
 {
   using System.ComponentModel;
-  using RoadGeneratorMessages;
   using ScenarioManagement.ScenarioAccess.Data.Road;
   using Visualization;
   using XGrid;
@@ -11,7 +10,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
   /// </summary>
   [System.Serializable]
   [TypeConverter(typeof(SurfacePointConverter))]
-  public class VMRoadSurfacePoint : RoadNetwork.VMSurfacePoint
+  public class VMRoadSurfacePoint : GUI.RoadNetwork.VMSurfacePoint
   {
     /// <summary>
     /// Encapsulated Point instance.

@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using System.IO;
 
-using torneTec.Common.Geometry.LinearAlgebra;
-using torneTec.Common.UnitTypes;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Core;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Core.FactoryManager;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Core.Utils.Interfaces;

@@ -1,7 +1,5 @@
 using System.ComponentModel;
 
-using torneTec.Common.Geometry.LinearAlgebra;
-using torneTec.Common.UnitTypes;
 using torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;

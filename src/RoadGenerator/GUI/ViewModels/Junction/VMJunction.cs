@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using torneTec.Common.Wpf.Dialogs;
 using torneTec.QuaraRia.RoadGenerator.GUI.Road;
 using torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
@@ -640,7 +639,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Junction
                 EncapsulatedObject.JunctionConnectionPoints.CollectionChangedEvent -= JunctionConnectionPointsOnCollectionChanged;
                 foreach (VMJunctionConnectionPoint junctionConnectionPoint in JunctionConnectionPoints)
                 {
-                    UnsubscribeConnectionPointEvents(junctionConnectionPoint.EncapsulatedObject, false);
+                    UnsubscribeConnectionPointEvents(junctionConnectionPoint.EncapsulatedObject as IJunctionConnectionPointExtended, false);
                     junctionConnectionPoint.Dispose();
                 }
                 JunctionConnectionPoints.Clear();

@@ -6,7 +6,6 @@ using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
 using torneTec.Visualization.PropertyGrid;
-using torneTec.Visualization.XGrid;
 
 namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
 {

@@ -8,6 +8,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
 
   using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
   using Enums = torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
+  using SegmentTypes = torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces.SegmentTypes;
 
   /// <summary>
   /// This class represents the viewmodel for a scenario road segment handler.

@@ -3,7 +3,6 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
   using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
   using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
   using torneTec.Visualization;
-  using torneTec.Visualization.HelpAccess;
   using torneTec.Visualization.PropertyGrid;
   using torneTec.Visualization.PropertyGrid.ContextMenu;
 

@@ -6,7 +6,9 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
   using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
   using torneTec.Visualization;
   using torneTec.Visualization.PropertyGrid;
+  using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
   using Interfaces = torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
+  using SegmentTypes = torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces.SegmentTypes;
 
   /// <summary>
   /// This class represents the viewmodel for a scenario spline segment.
@@ -338,7 +340,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
     {
       try
       {
-        var TempSettings = torneTec.QuaraRia.BaseLibraries.FrameSupport.ServiceProviderAdapter.EnvironmentAccessor.ReadSettings;
+        var TempSettings = ServiceProviderAdapter.EnvironmentAccessor.ReadSettings;
         int TempUseAdvancedSplineSettings = TempSettings.ReadInt32("RoadGenerator\\Options", "UseAdvancedSplineSettings", 0);
         if (TempUseAdvancedSplineSettings != 0)
         {
@@ -357,7 +359,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
     {
       try
       {
-        var TempSettings = torneTec.QuaraRia.BaseLibraries.FrameSupport.ServiceProviderAdapter.EnvironmentAccessor.WriteSettings;
+        var TempSettings = ServiceProviderAdapter.EnvironmentAccessor.WriteSettings;
         TempSettings.WriteInt32("RoadGenerator\\Options", "UseAdvancedSplineSettings", this.AdvancedSettings ? 1 : 0);
       }
       catch

@@ -1,4 +1,3 @@
-using torneTec.QuaraRia.RoadGenerator.GUI.Supports;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
 using torneTec.Visualization.PropertyGrid;
 

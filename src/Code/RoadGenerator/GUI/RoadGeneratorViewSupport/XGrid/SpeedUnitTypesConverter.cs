@@ -1,5 +1,4 @@
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Core.Utils;
-using torneTec.ScenarioManagement.ScenarioAccess.Road;
 using System;
 using System.ComponentModel;
 using System.Linq;

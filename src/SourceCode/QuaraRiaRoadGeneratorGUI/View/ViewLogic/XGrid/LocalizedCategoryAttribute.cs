@@ -2,7 +2,7 @@ using torneTec.QuaraRia.RoadGenerator.GUI.Properties;
 using torneTec.Visualization.PropertyGrid;
 using System;
 
-namespace torneTec.QuaraRia.RoadGenerator.GUI
+namespace torneTec.QuaraRia.RoadGenerator.GUI.XGrid
 {
     internal class LocalizedCategoryAttribute : LocalizableCategoryAttribute
     {

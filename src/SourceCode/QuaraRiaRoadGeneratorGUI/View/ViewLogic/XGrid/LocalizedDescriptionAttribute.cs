@@ -1,7 +1,7 @@
 using torneTec.QuaraRia.RoadGenerator.GUI.Properties;
 using torneTec.Visualization.PropertyGrid;
 
-namespace torneTec.QuaraRia.RoadGenerator.GUI
+namespace torneTec.QuaraRia.RoadGenerator.GUI.XGrid
 {
     internal class LocalizedDescriptionAttribute : LocalizableDescriptionAttribute
     {

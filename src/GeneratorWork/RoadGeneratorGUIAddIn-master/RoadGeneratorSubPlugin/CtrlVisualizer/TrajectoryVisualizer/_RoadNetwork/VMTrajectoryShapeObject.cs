@@ -4,6 +4,7 @@ using System;
 using System.ComponentModel;
 using torneTec.QuaraRia.RoadGenerator.GUI.Properties;
 using torneTec.Visualization;
+using PropertyGrid = torneTec.Visualization.PropertyGrid;
 
 namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
 {
@@ -18,11 +19,11 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
         #region proeprties
 
         [Browsable(false)]
-        internal override VMShapeObject.ShapeTypes Type
+        internal override ShapeTypes Type
         {
             get
             {
-                return VMShapeObject.ShapeTypes.Trajectory;
+                return ShapeTypes.Trajectory;
             }
         }        
 

@@ -1,6 +1,5 @@
 using DevExpress.Xpf.Core;
 using torneTec.QuaraRia.BaseLibraries.CommonUtils;
-using torneTec.QuaraRia.BaseLibraries.FrameSupport;
 using torneTec.QuaraRia.RoadGenerator.GUI.Junction;
 using torneTec.QuaraRia.RoadGenerator.GUI.Road;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Core.FactoryManager;

@@ -63,7 +63,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Junction
         [HelpID(528482532)]
         [DependencyInvokeBinding(nameof(IsReadOnly), false)]
         [TableCellDefaultWidth(0)]
-        [ToolTip(nameof(VMRoadNetworkElement.DynamicToolTipForReadOnlyProperties))]
+        [ToolTip(nameof(VMConnectionPoint.DynamicToolTipForReadOnlyProperties))]
         public VMJunctionLaneSection LaneSection { get; }
 
         [Browsable(false)]
@@ -115,7 +115,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Junction
         [SortOrder(70)]
         [HelpID(528482829)]
         [DependencyInvokeBinding(nameof(IsReadOnly), false)]
-        [ToolTip(nameof(VMRoadNetworkElement.DynamicToolTipForReadOnlyProperties))]
+        [ToolTip(nameof(VMConnectionPoint.DynamicToolTipForReadOnlyProperties))]
         [ExtendedActionButton("XGrid_ConnectionAdaptPropertiesButton", typeof(Properties.Resources), ActionButtonType.Apply)]
         public bool Connection
         {
@@ -255,7 +255,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Junction
                 return;
             }
 
-            if (connectionPoint.Owner is Junction junction)
+            if (connectionPoint.Owner is ScenarioManagement.ScenarioAccess.Data.Road.Junction junction)
             {
                 SetReadOnlyFlag(junction.AutomaticAdaption);
             }

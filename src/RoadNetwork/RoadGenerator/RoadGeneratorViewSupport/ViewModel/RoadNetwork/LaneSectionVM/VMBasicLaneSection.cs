@@ -8,7 +8,6 @@ using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
-using torneTec.Visualization.PropertyGrid.Interfaces;
 using torneTec.QuaraRia.RoadGenerator.GUI.Road;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
 using Data = torneTec.ScenarioManagement.ScenarioAccess.Data;
