@@ -736,5 +736,35 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Properties {
                 return ResourceManager.GetString("XGrid_RoadNetworkObjectParent_ToolTip", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Adapt.
+        ///   Public: ExtendedActionButtonAttribute reads it through Type.GetProperty (public members only).
+        /// </summary>
+        public static string XGrid_ConnectionAdaptPropertiesButton {
+            get {
+                return ResourceManager.GetString("XGrid_ConnectionAdaptPropertiesButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Edit....
+        ///   Public: ExtendedActionButtonAttribute reads it through Type.GetProperty (public members only).
+        /// </summary>
+        public static string XGrid_TableMapEditButton {
+            get {
+                return ResourceManager.GetString("XGrid_TableMapEditButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Import....
+        ///   Public: ExtendedActionButtonAttribute reads it through Type.GetProperty (public members only).
+        /// </summary>
+        public static string XGrid_UserSignalEditButton {
+            get {
+                return ResourceManager.GetString("XGrid_UserSignalEditButton", resourceCulture);
+            }
+        }
     }
 }

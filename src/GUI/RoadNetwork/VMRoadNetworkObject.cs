@@ -615,7 +615,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
         [SortOrder(70)]
         [HelpID(528482736)]
         [TypeConverter(typeof(TrafficObjectTypeConverter))]
-        [Editor(typeof(TrafficObjectTypeEditorModel), typeof(DialogProvider))]
+        [Editor(typeof(TrafficObjectTypeEditorModel), typeof(System.Drawing.Design.UITypeEditor))]
         public VMTrafficObject TrafficObject
         {
             get

@@ -115,7 +115,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
     [LocalizedDisplayName("XGrid_RoadDirectLaneIndices")]
     [SortOrder(8)]
     [HelpID(528482458)]
-    public string DirectLaneIndices => this.GetLaneIndices(ScenarioManagement.ScenarioAccess.Data.Road.Interfaces.DrivingDirectionTypes.Left);
+    public string DirectLaneIndices => this.GetLaneIndices(ScenarioManagement.ScenarioAccess.Data.Road.Interfaces.DrivingDirectionTypes.Right);
 
     [LocalizedCategory("XGrid_DrivingDirectionCategory", -1)]
     [LocalizedDescription("XGrid_RoadDirectLanesDescription")]
@@ -191,7 +191,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
             this.EncapsulatedObject.LineInterpretation = ScenarioManagement.ScenarioAccess.Data.Road.Interfaces.LineInterpretationTypes.ISO;
             break;
         }
-        for (int index = 0; index < this.LaneSectionHandler.LaneSections.Count - 1; ++index)
+        for (int index = 0; index < this.LaneSectionHandler.LaneSections.Count; ++index)
         {
           VMRoadLaneSection laneSection = this.LaneSectionHandler.LaneSections[index];
           laneSection.LineInterpretationType = value;
@@ -212,7 +212,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
     [LocalizedDisplayName("XGrid_RoadOncomingLaneIndices")]
     [SortOrder(6)]
     [HelpID(528482463)]
-    public string OncomingLaneIndices => this.GetLaneIndices(ScenarioManagement.ScenarioAccess.Data.Road.Interfaces.DrivingDirectionTypes.Right);
+    public string OncomingLaneIndices => this.GetLaneIndices(ScenarioManagement.ScenarioAccess.Data.Road.Interfaces.DrivingDirectionTypes.Left);
 
     [Browsable(false)]
     public ScenarioManagement.ScenarioAccess.Data.Road.Interfaces.SegmentViolationTypes SegmentsViolation

@@ -263,7 +263,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
         [AllowAliasSupport(true)]
         [SortOrder(100)]
         [HelpID(528482680)]
-        [Editor(typeof(TrafficObjectTypeEditorModel), typeof(DialogProvider))]
+        [Editor(typeof(TrafficObjectTypeEditorModel), typeof(System.Drawing.Design.UITypeEditor))]
         [TypeConverterAttribute(typeof(TrafficObjectTypeConverter))]
         public VMTrafficObject TrafficObject
         {

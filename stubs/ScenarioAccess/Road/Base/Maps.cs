@@ -19,6 +19,13 @@ public enum MapTypes
     Tire = TireMap, TrapezoidHeight = TrapezoidHeightMap,
 }
 
+/// <summary>Places the start points of maps kept relative to their owner (a junction) in absolute coordinates and back.</summary>
+internal interface IMapPlacement
+{
+    void ToAbsolute(MapPoint relative, MapPoint absolute);
+    void ToRelative(MapPoint absolute, MapPoint relative);
+}
+
 /// <summary>A rectangular surface map that starts at StartPoint and spans Length (along s / x) and Width (across, centred).</summary>
 [DataContract]
 [KnownType(nameof(GetKnownTypes))]
@@ -27,6 +34,9 @@ public abstract class Map<T> : NamedElement, IMap<T> where T : MapPoint, new()
     [DataMember] private T startPoint = new();
     [DataMember] private double length = 10;
     [DataMember] private double width = 4;
+    private T absoluteStartPoint;
+    private IMapPlacement placement;
+    private bool syncing;
 
     protected Map()
     {
@@ -45,13 +55,48 @@ public abstract class Map<T> : NamedElement, IMap<T> where T : MapPoint, new()
             startPoint.PropertyChanged -= StartPoint_PropertyChanged;
             startPoint = value;
             startPoint.PropertyChanged += StartPoint_PropertyChanged;
+            UpdateAbsoluteStartPoint();
             OnPropertyChanged();
             OnBorderChanged();
         }
     }
 
-    /// <summary>The start point in absolute coordinates (a map keeps its start point in the coordinates of its owner).</summary>
-    public T AbsoluteStartPoint => startPoint;
+    /// <summary>The start point in absolute coordinates (a map keeps its start point in the coordinates of its owner:
+    /// s/d on a road, the same point; relative to the reference point in a junction, a point kept in step both ways).</summary>
+    public T AbsoluteStartPoint
+    {
+        get
+        {
+            if (placement == null) return startPoint;
+            if (absoluteStartPoint == null)
+            {
+                absoluteStartPoint = new T { MapType = GetType() };
+                absoluteStartPoint.PropertyChanged += AbsoluteStartPoint_PropertyChanged;
+                UpdateAbsoluteStartPoint();
+            }
+            return absoluteStartPoint;
+        }
+    }
+
+    /// <summary>Set by the map handler of an owner that keeps its maps relative to itself.</summary>
+    internal IMapPlacement Placement { get => placement; set { placement = value; UpdateAbsoluteStartPoint(); } }
+
+    /// <summary>Recomputes the absolute start point (after the start point or the owner moved).</summary>
+    internal void UpdateAbsoluteStartPoint()
+    {
+        if (syncing || placement == null || absoluteStartPoint == null) return;
+        syncing = true;
+        try { placement.ToAbsolute(startPoint, absoluteStartPoint); }
+        finally { syncing = false; }
+    }
+
+    private void AbsoluteStartPoint_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+    {
+        if (syncing || placement == null) return;
+        syncing = true;
+        try { placement.ToRelative(absoluteStartPoint, startPoint); }
+        finally { syncing = false; }
+    }
 
     public virtual double Length { get => length; set => SetProperty(ref length, Math.Max(0, value)); }
 
@@ -92,6 +137,7 @@ public abstract class Map<T> : NamedElement, IMap<T> where T : MapPoint, new()
 
     private void StartPoint_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
     {
+        UpdateAbsoluteStartPoint();
         OnPropertyChanged(nameof(StartPoint));
         OnBorderChanged();
     }
@@ -198,6 +244,7 @@ public class MapHandler<T> : INotifyCollectionChanged, IEnumerable<Map<T>> where
     public delegate void EditTableMapRequest(TableMap<T> map);
 
     [DataMember] private List<Map<T>> maps = new();
+    private IMapPlacement placement;
 
     [field: NonSerialized] public event NotifyCollectionChangedEventHandler CollectionChanged;
     /// <summary>Raised when the user asks to edit the table of one of the table maps.</summary>
@@ -205,6 +252,19 @@ public class MapHandler<T> : INotifyCollectionChanged, IEnumerable<Map<T>> where
 
     public int Count => maps.Count;
     public Map<T> this[int index] => maps[index];
+
+    /// <summary>How the owner places the maps' start points (null: they are absolute already).</summary>
+    internal IMapPlacement Placement
+    {
+        get => placement;
+        set { placement = value; foreach (var map in maps) map.Placement = value; }
+    }
+
+    /// <summary>The owner moved: the absolute start points follow.</summary>
+    internal void UpdatePlacement()
+    {
+        foreach (var map in maps) map.UpdateAbsoluteStartPoint();
+    }
 
     /// <summary>Adds the map starting at the point; false if a map of that type already starts there.</summary>
     public bool Insert(T point, Map<T> map)
@@ -219,6 +279,7 @@ public class MapHandler<T> : INotifyCollectionChanged, IEnumerable<Map<T>> where
         point = map.StartPoint;
         point.MapType = map.GetType();
         maps.Add(map);
+        map.Placement = placement;
         Attach(map);
         CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, map, maps.Count - 1));
         return true;
@@ -231,6 +292,7 @@ public class MapHandler<T> : INotifyCollectionChanged, IEnumerable<Map<T>> where
         if (map == null) return null;
         int index = maps.IndexOf(map);
         maps.RemoveAt(index);
+        map.Placement = null;
         if (map is TableMap<T> table) table.EditRequested -= OnEditRequested;
         CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, map, index));
         return map;

@@ -54,5 +54,5 @@ public enum TextureType
 public enum TrafficTypes { RightHandTraffic, LeftHandTraffic }
 [Flags] public enum TrajectoryViolationTypes { None = 0, DirectionTypeChanged = 1, EndPointNotOnConnectionPoint = 2, EndPointNotOnRoadOrJunction = 4, StartPointNotOnConnectionPoint = 8, StartPointNotOnRoadOrJunction = 16, TooLargeChangeOfAngle = 32 }
 public enum V2XLaneAttributeType { None, BusLane, BikeLane, TurnLane }
-[Flags] public enum V2XLaneSharingType { None = 0, Car = 1, Bus = 2, Bicycle = 4, Pedestrian = 8, Tram = 16 }
+[Flags] public enum V2XLaneSharingType { Car = 1, Bus = 2, Bicycle = 4, Pedestrian = 8, Tram = 16 }
 public enum WallStyle { Concrete, Glass, Wood }

@@ -11,7 +11,7 @@ using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
 namespace torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 
 [DataContract]
-public class Junction : RoadNetworkElement
+public class Junction : RoadNetworkElement, IMapPlacement
 {
     /// <summary>Distance of new arms from the reference point [m].</summary>
     public const double DefaultRadius = 10;
@@ -251,6 +251,7 @@ public class Junction : RoadNetworkElement
         foreach (var n in ReadOnlyShapeList.OfType<JunctionShape>()) n.ReferenceMoved();
         foreach (var o in ReadOnlyObjectList.OfType<JunctionObject>()) o.ReferenceMoved();
         foreach (var m in ReadOnlyPositionMarkers.OfType<JunctionPositionMarker>()) m.ReferenceMoved();
+        maps.UpdatePlacement();
         ArmMoved();
         OnPropertyChanged(nameof(ReferencePoint));
     }
@@ -267,7 +268,11 @@ public class Junction : RoadNetworkElement
     public override IShape AddShape(IShape shape)
     {
         if (shape is Shape s && s is not JunctionShape) shape = JunctionShape.From(this, s);
-        if (shape is JunctionShape j) j.Owner = this;
+        if (shape is JunctionShape j)
+        {
+            j.Owner = this;
+            j.ReferenceMoved(); // the nodes of a shape made elsewhere (import, copy) are placed relative to this junction
+        }
         return base.AddShape(shape);
     }
 
@@ -282,6 +287,22 @@ public class Junction : RoadNetworkElement
         referencePoint.Edited = ReferencePointEdited;
         foreach (var cp in Arms) cp.Owner = this;
         trafficLightController.AttachOwner(this);
+        maps.Placement = this;
+    }
+
+    // surface maps start relative to the reference point (Rho relative to its heading)
+    void IMapPlacement.ToAbsolute(MapPoint relative, MapPoint absolute)
+    {
+        var (x, y) = ToAbsolute(relative.X, relative.Y);
+        absolute.X = x; absolute.Y = y;
+        if (relative is JunctionMapPoint r && absolute is JunctionMapPoint a) a.Rho = Position.NormalizeAngle(r.Rho + referencePoint.AngleZ);
+    }
+
+    void IMapPlacement.ToRelative(MapPoint absolute, MapPoint relative)
+    {
+        var (x, y) = ToRelative(absolute.X, absolute.Y);
+        relative.X = x; relative.Y = y;
+        if (relative is JunctionMapPoint r && absolute is JunctionMapPoint a) r.Rho = Position.NormalizeAngle(a.Rho - referencePoint.AngleZ);
     }
 
     [OnDeserialized]
@@ -290,7 +311,12 @@ public class Junction : RoadNetworkElement
         invalidPath = new();
         Wire();
         foreach (var cp in Arms) cp.UpdateAbsolute();
-        foreach (var s in ReadOnlyShapeList.OfType<JunctionShape>()) s.Owner = this;
+        foreach (var s in ReadOnlyShapeList.OfType<JunctionShape>())
+        {
+            s.Owner = this;
+            foreach (var n in s.Nodes.OfType<JunctionNode>()) n.Owner = s;
+            s.ReferenceMoved(); // absolute node positions are not stored
+        }
         UpdateBorders();
     }
 }

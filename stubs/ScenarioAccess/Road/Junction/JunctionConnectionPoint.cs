@@ -140,19 +140,40 @@ public class JunctionConnectionPoint : ConnectionPoint, IJunctionConnectionPoint
         absolute.Set(q.ReadOnlyX, q.ReadOnlyY, q.Z, Position.NormalizeAngle(other.OutwardAngle + 180));
         if (other.LaneSection is LaneSection lanes)
         {
-            laneSection.CopyFrom(lanes);
-            if (other.Orientation > 0) // a road end looks into the junction: its left lanes are the arm's right lanes
-                foreach (var lane in laneSection.GetLanes().Where(l => l.LaneIndex != 0).ToList())
-                {
-                    lane.LaneIndex = -lane.LaneIndex;
-                    lane.DrivingDirection = lane.DrivingDirection == DrivingDirectionTypes.Direct ? DrivingDirectionTypes.Oncoming
-                        : lane.DrivingDirection == DrivingDirectionTypes.Oncoming ? DrivingDirectionTypes.Direct : lane.DrivingDirection;
-                }
+            // a road end looks into the junction: its left lanes are the arm's right lanes (mirrored before they are
+            // inserted, so that listeners of the lane list see each lane under its final index)
+            if (other.Orientation > 0) CopyMirrored(lanes);
+            else laneSection.CopyFrom(lanes);
             Wire();
         }
         base.AdaptFromCounterpart();
         SetRelativeFromAbsolute();
         return true;
+    }
+
+    /// <summary>Takes the lanes of a section seen from its other end: indices, directions, borders and center lines swap sides.</summary>
+    private void CopyMirrored(LaneSection source)
+    {
+        static DrivingDirectionTypes Flip(DrivingDirectionTypes d) => d == DrivingDirectionTypes.Direct ? DrivingDirectionTypes.Oncoming
+            : d == DrivingDirectionTypes.Oncoming ? DrivingDirectionTypes.Direct : d;
+        laneSection.Name = source.Name; laneSection.Length = source.Length; laneSection.TransitionLength = source.TransitionLength;
+        laneSection.LeftBorderWidth = source.RightBorderWidth; laneSection.RightBorderWidth = source.LeftBorderWidth;
+        laneSection.OffsetReferenceLine = -source.OffsetReferenceLine;
+        if (laneSection.CenterLane is CenterLane center && source.CenterLane is CenterLane sourceCenter)
+        {
+            center.CopyFrom(sourceCenter);
+            center.DrivingDirection = Flip(sourceCenter.DrivingDirection);
+            center.LeftLineType = sourceCenter.RightLineType; center.RightLineType = sourceCenter.LeftLineType;
+            center.LeftLine.CopyFrom(sourceCenter.RightLine as LineProperty); center.RightLine.CopyFrom(sourceCenter.LeftLine as LineProperty);
+        }
+        laneSection.Lanes.Clear();
+        foreach (var l in source.Lanes.ToList())
+        {
+            var lane = new Lane();
+            lane.CopyFrom(l);
+            lane.DrivingDirection = Flip(l.DrivingDirection);
+            laneSection.Lanes.Insert(-l.LaneIndex, lane);
+        }
     }
 
     /// <summary>Left/right extent of the lanes from the reference line [m].</summary>
@@ -232,7 +253,11 @@ public class JunctionConnectionPoint : ConnectionPoint, IJunctionConnectionPoint
     }
 
     private void Lanes_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) { Wire(); UpdateEdges(); }
-    private void Lane_PropertyChanged(object sender, PropertyChangedEventArgs e) { if (e.PropertyName == nameof(BasicLane.Width)) UpdateEdges(); }
+    private void Lane_PropertyChanged(object sender, PropertyChangedEventArgs e)
+    {
+        if (e.PropertyName == nameof(BasicLane.Width)) UpdateEdges();
+        else if (e.PropertyName == nameof(BasicLane.DrivingDirection)) PositionChanged(); // the lanes are part of the connection check
+    }
 
     [OnDeserialized]
     private void OnDeserializedJcp(StreamingContext c)

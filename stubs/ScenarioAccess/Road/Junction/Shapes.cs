@@ -71,7 +71,8 @@ public abstract class Shape : OwnedElement, IShape
     private static ShapeObjectTypes Normalize(ShapeObjectTypes t) => t switch
     {
         ShapeObjectTypes.Line => ShapeObjectTypes.FreeLine,
-        ShapeObjectTypes.FullWithoutPosts or ShapeObjectTypes.PostsOnly => ShapeObjectTypes.Continuous,
+        ShapeObjectTypes.FullWithoutPosts => ShapeObjectTypes.Continuous,
+        ShapeObjectTypes.PostsOnly => ShapeObjectTypes.Repeating,
         _ => t,
     };
 

@@ -201,9 +201,17 @@ public class RoadConnectionPoint : ConnectionPoint, IRoadConnectionPoint
     public void SetLaneSection(ILaneSection section)
     {
         if (laneSection == section) return;
+        if (laneSection is LaneSection old) old.PropertyChanged -= LaneSection_PropertyChanged;
         laneSection = section;
+        if (laneSection is LaneSection added) added.PropertyChanged += LaneSection_PropertyChanged;
         OnPropertyChanged(nameof(CurrentLaneSection));
         PositionChanged();
+    }
+
+    // lanes added, removed or turned (the section reports them as a change of its possible driving direction): recheck the connection
+    private void LaneSection_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+    {
+        if (e.PropertyName == nameof(Data.Road.LaneSection.PossibleDrivingDirection)) PositionChanged();
     }
 }
 

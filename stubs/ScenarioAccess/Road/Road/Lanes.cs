@@ -16,7 +16,7 @@ namespace torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 public class V2XLaneProperties : PropertyReferenceContainer, IV2XLaneProperties
 {
     [DataMember] private V2XLaneAttributeType laneAttribute;
-    [DataMember] private V2XLaneSharingType laneSharing;
+    [DataMember] private V2XLaneSharingType laneSharing = V2XLaneSharingType.Car;
     [DataMember] private int numberOfGridPoints = 10, signalGroupID = -1;
     [DataMember] private double radius = 1;
 

@@ -1,0 +1,466 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using torneTec.Common.Configuration;
+using torneTec.QuaraRia.RoadGenerator.GUI;
+using torneTec.QuaraRia.RoadGenerator.GUI.Road;
+using torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork;
+using torneTec.QuaraRia.RoadGenerator.Messages;
+using torneTec.QuaraRia.TrafficObjectManagerUI;
+using torneTec.ScenarioManagement.ScenarioAccess.Data.TrafficObject;
+using torneTec.Visualization.PropertyGrid;
+using Xunit;
+using Data = torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
+
+namespace RoadGeneratorViewSupport.Tests;
+
+/// <summary>The rules and error paths the road-view jobs rest on.</summary>
+public class RoadRulesTests : IDisposable
+{
+    private readonly XGrid grid = new();
+    private readonly EnvironmentAccessor environment = new();
+    private readonly RoadNetworkViewManager network;
+    private readonly VMRoad road;
+    private RoadViewManager view;
+
+    public RoadRulesTests()
+    {
+        var services = ServiceProviderAdapter.GetInstance().ServiceProvider;
+        services.AddService(typeof(IXGrid).GUID, grid);
+        services.AddService(typeof(IEnvironmentAccessor).GUID, environment);
+        network = new RoadNetworkViewManager(new Data.RoadNetwork());
+        road = network.InsertRoad(default);
+        view = new RoadViewManager(road, network.RoadNetwork);
+    }
+
+    public void Dispose()
+    {
+        view.Dispose();
+        network.Dispose();
+        grid.Dispose();
+        RoadGeneratorMessageManagerAdapter.Instance.Handler = null;
+    }
+
+    private static string TempFile(string text = null)
+    {
+        var file = Path.GetTempFileName();
+        if (text != null) File.WriteAllText(file, text);
+        return file;
+    }
+
+    // --- road view manager (J23, J24)
+
+    [Fact]
+    public void ARoadOfMoreThan200SegmentsOpensWithoutHighlightingAndSaysSo()
+    {
+        for (int i = 0; i < 200; i++) road.SegmentHandler.Insert(0, VMStraight.Create());
+        RoadGeneratorMessage message = null;
+        RoadGeneratorMessageManagerAdapter.Instance.Handler = (m, r) => { message = m; return r; };
+        view.Dispose();
+
+        view = new RoadViewManager(road, network.RoadNetwork);
+
+        Assert.IsType<GUI_ROAD_HIGHLIGHT_SELECTION>(message);
+        Assert.False(view.HighlightSelection);
+        Assert.False(view.ShowSegmentTransitions);
+    }
+
+    [Fact]
+    public void SelectionChangedIsNotRaisedDuringALongRunOperationButTheGridFollows()
+    {
+        int raised = 0;
+        view.SelectionChanged += (s, e) => raised++;
+        view.IsLongRunOperationActive = true;
+
+        view.SelectedHeightPoints.Add(road.HeightHandler.HeightPoints[0]);
+
+        Assert.Equal(0, raised);
+        Assert.Same(road.HeightHandler.HeightPoints[0], grid.SelectedObject);
+        Assert.Equal(RoadSelectionTypes.HeightPoint, view.SelectedType);
+    }
+
+    [Fact]
+    public void RefreshPropertiesShowsTheWholeSelectionAndTheRoadWhenItIsEmpty()
+    {
+        road.SegmentHandler.Insert(1, VMCircular.Create());
+        foreach (var segment in road.SegmentHandler.Segments) view.SelectedSegments.Add(segment);
+        grid.SelectedObjects = new object[0];
+
+        view.RefreshProperties();
+        Assert.Equal(road.SegmentHandler.Segments, grid.SelectedObjects.Cast<VMSegment>());
+
+        view.SelectedSegments.Clear();
+        view.RefreshProperties();
+        Assert.Same(road, grid.SelectedObject);
+    }
+
+    [Fact]
+    public void SelectingNoNodesKeepsTheSelectedShapes()
+    {
+        road.AddRoadShape(ShapeTypes.Line);
+        view.SelectedShapes.Add(road.Shapes[0]);
+        view.SelectedNodes.Add(road.Shapes[0].Nodes[0]);
+        Assert.Equal(RoadSelectionTypes.Node, view.SelectedType);
+
+        view.SelectedNodes.Clear();
+
+        Assert.Equal(RoadSelectionTypes.Shape, view.SelectedType);
+        Assert.Same(road.Shapes[0], grid.SelectedObject);
+    }
+
+    [Theory]
+    [InlineData(RoadSelectionTypes.Surface, RoadSelectionTypes.Surface)]
+    [InlineData(RoadSelectionTypes.ScenerySection, RoadSelectionTypes.ScenerySection)]
+    [InlineData(RoadSelectionTypes.HeightPoint, RoadSelectionTypes.Segment)]
+    public void OnlyRangeSelectionsBecomeThePreviousRangeType(RoadSelectionTypes selected, RoadSelectionTypes previous)
+    {
+        view.SelectedType = selected;
+        Assert.Equal(previous, view.PreviousSelectedRangeType);
+    }
+
+    [Fact]
+    public void RoadChangesReachTheHostAsUserInterfaceUpdatesExceptDuringLongRuns()
+    {
+        int updates = 0, surfaces = 0;
+        view.UserInterfaceUpdate += (s, e) => updates++;
+        view.FilteredSurfacesChanged += (s, e) => surfaces++;
+
+        var other = network.InsertRoad(new System.Windows.Point(300, 50));
+
+        road.SurfaceHandler.Insert(VMRoadTextureMap.Create());
+        road.ConnectionPoints[1].MoveAndConnect(other.ConnectionPoints[0]);
+        Assert.Equal(1, surfaces);
+        Assert.True(updates > 0);
+
+        view.IsLongRunOperationActive = true;
+        updates = 0;
+        road.SurfaceHandler.Insert(VMRoadHeightMap.Create());
+        road.ConnectionPoints[1].Disconnect();
+        road.ConnectionPoints[1].MoveAndConnect(other.ConnectionPoints[0]);
+        Assert.Equal((1, 0), (surfaces, updates));
+    }
+
+    [Fact]
+    public void InsertRoadFromTheRoadViewAddsARoadAndUpdatesTheView()
+    {
+        int updates = 0;
+        view.UserInterfaceUpdate += (s, e) => updates++;
+
+        var other = view.InsertRoad(new System.Windows.Point(0, 50));
+
+        Assert.Equal(2, network.RoadNetwork.RoadHandler.Count);
+        Assert.Equal(50, other.Position.Y);
+        Assert.Equal(1, updates);
+    }
+
+    [Fact]
+    public void ClosingTheRoadViewShowsTheRoadAgainAndStopsForwarding()
+    {
+        view.SelectedSegments.Add(road.SegmentHandler.Segments[0]);
+        int updates = 0;
+        view.UserInterfaceUpdate += (s, e) => updates++;
+
+        view.Dispose();
+        var closed = view;
+        view = new RoadViewManager(road, network.RoadNetwork);
+
+        Assert.Empty(closed.SelectedSegments);
+        Assert.Null(closed.Road);
+        road.ConnectionPoints[1].MoveAndConnect(network.InsertRoad(new System.Windows.Point(300, 50)).ConnectionPoints[0]);
+        Assert.Equal(0, updates);
+    }
+
+    // --- segments (J25)
+
+    [Fact]
+    public void ASegmentGoesThroughSerializationAndChangesItsType()
+    {
+        var spline = VMSpline.Create();
+        road.SegmentHandler.Insert(1, spline);
+
+        var copy = VMSegment.Deserialize(VMSegment.Serialize(road.SegmentHandler.Segments[1]));
+        road.SegmentHandler.ChangeType(0, Data.Interfaces.SegmentTypes.Circular);
+
+        Assert.IsType<VMSpline>(copy);
+        Assert.Equal(spline.Length, copy.Length, 6);
+        Assert.IsType<VMCircular>(road.SegmentHandler.Segments[0]);
+        Assert.Equal(-1, road.SegmentHandler.SearchS(road.Length + 10));
+    }
+
+    // --- lanes and lane sections (J26)
+
+    [Fact]
+    public void LanesAreRemovedFromOutsideAndSectionsCopyEachOther()
+    {
+        var section = road.LaneSectionHandler.LaneSections[0];
+        section.AppendLaneToLeft();
+        Assert.NotNull(section.GetLaneByIndex(2));
+
+        section.RemoveOuterLeftLane();
+        section.RemoveOuterRightLane();
+        section.RemoveOuterRightLane();
+
+        Assert.Null(section.GetLaneByIndex(2));
+        Assert.Equal(new[] { 1 }, section.Lanes.Select(l => l.LaneIndex));
+        var copy = VMRoadLaneSection.Deserialize(VMRoadLaneSection.Serialize(section), VMLineInterpretationTypes.torneTec);
+        road.LaneSectionHandler.Insert(1, VMRoadLaneSection.Create(VMLineInterpretationTypes.torneTec));
+        road.LaneSectionHandler.LaneSections[1].CopyFrom(copy);
+        Assert.Single(road.LaneSectionHandler.LaneSections[1].Lanes);
+        Assert.True(road.LaneSectionHandler.RemoveAt(1));
+        Assert.Single(road.LaneSectionHandler.LaneSections);
+    }
+
+    // --- height profile (J27)
+
+    [Fact]
+    public void HeightPointsAreMovedOffsetAndInterpolated()
+    {
+        road.HeightHandler.Insert(50);
+        road.HeightHandler.HeightPoints[1].H = 10;
+
+        road.HeightHandler.InsertValueItem(25, VMInterpolationTypes.Linear);
+        Assert.Equal(5, road.HeightHandler.HeightPoints.Single(p => p.S == 25).H, 6);
+
+        Assert.True(road.HeightHandler.ChangeKey(50, 60));
+        road.HeightHandler.ApplyOffset(1);
+        Assert.Equal(new[] { 1.0, 6, 11 }, road.HeightHandler.HeightPoints.Select(p => p.H));
+        Assert.Equal(60, road.HeightHandler.HeightPoints.Last().S);
+
+        road.HeightHandler.ReduceNumberOfPoints(1);
+        Assert.Equal(new[] { 0.0, 60 }, road.HeightHandler.HeightPoints.Select(p => p.S));
+    }
+
+    [Fact]
+    public void AnUnreadableHeightFileImportsNothing()
+    {
+        var file = TempFile("no heights here");
+        try { Assert.False(road.HeightHandler.ImportMATFile(file)); }
+        finally { File.Delete(file); }
+        Assert.Single(road.HeightHandler.HeightPoints);
+    }
+
+    // --- sceneries (J29)
+
+    [Theory]
+    [InlineData(SceneryTypes.Alley, typeof(VMESAlley))]
+    [InlineData(SceneryTypes.City, typeof(VMESCity))]
+    [InlineData(SceneryTypes.CountryRoad, typeof(VMESCountryRoad))]
+    [InlineData(SceneryTypes.Highway, typeof(VMESHighway))]
+    [InlineData(SceneryTypes.Bridge, typeof(VMESBridge))]
+    [InlineData(SceneryTypes.Batter, typeof(VMESBatter))]
+    public void ChangingTheSceneryTypeGivesTheMatchingViewModel(SceneryTypes type, Type viewModel)
+    {
+        road.SceneryHandler.ChangeType(0, SceneryTypes.Bridge);
+        road.SceneryHandler.ChangeType(0, type);
+        Assert.IsType(viewModel, road.SceneryHandler.Sceneries.Single());
+    }
+
+    [Fact]
+    public void GenerateAllShapesThroughTheGridCreatesAShapeForEveryEnabledRailing()
+    {
+        road.SceneryHandler.ChangeType(0, SceneryTypes.Highway);
+        var highway = (VMESHighway)road.SceneryHandler.Sceneries[0];
+        highway.GuardRailEnabled = true;
+        highway.NoiseBarrierEnabled = true;
+        highway.ReflectorPostEnabled = false;
+        environment.WriteInt32("RoadGenerator\\Features", "ShapeConversion", 1);
+
+        TypeDescriptor.GetProperties(highway)["GenerateAllShapes"].SetValue(highway, true);
+
+        Assert.Equal(4, road.Shapes.Count); // both sides
+    }
+
+    [Fact]
+    public void PredefinedSceneriesNeedTheEnvironmentAccessor()
+    {
+        ServiceProviderAdapter.GetInstance().ServiceProvider.RemoveService(typeof(IEnvironmentAccessor).GUID);
+        try
+        {
+            Assert.ThrowsAny<Exception>(() => road.SceneryHandler.ChangeType(0, SceneryTypes.Highway));
+        }
+        finally
+        {
+            ServiceProviderAdapter.GetInstance().ServiceProvider.AddService(typeof(IEnvironmentAccessor).GUID, environment);
+        }
+    }
+
+    // --- surfaces (J30)
+
+    [Theory]
+    [InlineData(typeof(VMRoadHeightMap))]
+    [InlineData(typeof(VMRoadHeightSineMap))]
+    [InlineData(typeof(VMRoadTrapezoidHeightMap))]
+    [InlineData(typeof(VMRoadTextureMap))]
+    [InlineData(typeof(VMRoadTireMap))]
+    public void EveryMapTypeIsInsertedAndRemoved(Type mapType)
+    {
+        var map = (VMRoadSurface)mapType.GetMethod("Create").Invoke(null, null);
+
+        Assert.True(road.SurfaceHandler.Insert(map));
+        var inserted = road.SurfaceHandler.FilteredSurfaces.Single();
+        Assert.IsType(mapType, inserted);
+
+        Assert.True(road.SurfaceHandler.Remove(inserted));
+        Assert.Empty(road.SurfaceHandler.Surfaces);
+    }
+
+    [Fact]
+    public void ATableMapGoesThroughAMatFile()
+    {
+        var map = VMRoadHeightMap.Create();
+        map.InsertDRow(0);
+        map.Map[1, 1] = 0.25;
+        var file = TempFile();
+        try
+        {
+            map.ExportMATFile(file);
+            var imported = VMRoadTableMap.ImportMATFile(file, out bool startDefined);
+            Assert.IsType<VMRoadHeightMap>(imported);
+            Assert.True(startDefined);
+            Assert.Equal(map.DoubleMap, imported.DoubleMap);
+        }
+        finally { File.Delete(file); }
+    }
+
+    [Fact]
+    public void ACrgFileWithFrictionChannelsGivesAFrictionMap()
+    {
+        var file = TempFile("$KD_DEFINITION\nD:reference line u,m\nD:friction at v = -1,m\nD:friction at v = 1,m\n$\n$$$$\n0 0.8 0.9\n5 0.7 0.6\n");
+        try
+        {
+            var map = Assert.IsType<VMRoadFrictionMap>(VMRoadTableMap.ImportCRGFile(file));
+            Assert.Equal(new[] { -1.0, 1 }, map.DoubleVectorD);
+            Assert.Equal(0.6, map.DoubleMap[1, 1]);
+        }
+        finally { File.Delete(file); }
+    }
+
+    [Fact]
+    public void TableRowsAndColumnsAreRemovedButNotAnExistingKeyInserted()
+    {
+        var map = VMRoadFrictionMap.Create();
+        Assert.False(map.InsertSColumn(10));
+        map.AddSColumn(2);
+        map.RemoveSColumn(0);
+        map.RemoveDRow(1);
+        Assert.Equal(new[] { 10.0, 20 }, map.DoubleVectorS);
+        Assert.Equal(new[] { -2.0 }, map.DoubleVectorD);
+    }
+
+    [Fact]
+    public void ASurfaceConvertsToAJunctionSurfaceUnlessItIsASineMap()
+    {
+        RoadGeneratorMessage message = null;
+        RoadGeneratorMessageManagerAdapter.Instance.Handler = (m, r) => { message = m; return r; };
+
+        Assert.NotNull(VMRoadFrictionMap.Create().ConvertToJunctionSurface());
+        Assert.Null(message);
+        Assert.Null(VMRoadHeightSineMap.Create().ConvertToJunctionSurface());
+        Assert.IsType<GUI_JUNCTION_SURFACE_NOT_SUPPORTED>(message);
+    }
+
+    [Fact]
+    public void ASurfaceGoesThroughSerialization()
+    {
+        var map = VMRoadTireMap.Create();
+        map.Length = 12;
+        var copy = VMRoadSurface.Deserialize(VMRoadSurface.Serialize(map));
+        Assert.IsType<VMRoadTireMap>(copy);
+        Assert.Equal(12, copy.Length);
+    }
+
+    // --- shapes (J31)
+
+    [Fact]
+    public void ShapeNodesChangeTypeAndAreDeletedDownToTwo()
+    {
+        road.AddRoadShape(ShapeTypes.Continuous);
+        var shape = road.Shapes[0];
+        var inserted = shape.InsertNode(shape.Nodes[0]);
+
+        var changed = shape.ChangeNodeType(inserted, Data.Interfaces.RoadSectionTypes.SmoothOffset);
+        Assert.IsType<VMRoadNodeSmoothOffset>(changed);
+        Assert.True(shape.CanNodesBeRemoved);
+        shape.DeleteNode(changed);
+        Assert.False(shape.CanNodesBeRemoved);
+    }
+
+    [Fact]
+    public void AShapeGoesThroughAMatFileAndSerialization()
+    {
+        road.AddRoadShape(ShapeTypes.Line);
+        var shape = road.Shapes[0];
+        shape.MoveShape(10, 2);
+        var file = TempFile();
+        try
+        {
+            shape.ExportMATFile(file);
+            var imported = VMRoadShape.ImportMATFile(file, out _);
+            Assert.Equal(shape.Nodes.Count, imported.Nodes.Count);
+            Assert.Equal(shape.S, imported.S, 6);
+        }
+        finally { File.Delete(file); }
+        Assert.True(road.AddRoadShape(VMRoadShape.Deserialize(VMRoadShape.Serialize(shape))));
+        Assert.Equal(2, road.Shapes.Count);
+        road.RemoveRoadShape(road.Shapes[1]);
+        Assert.Single(road.Shapes);
+    }
+
+    [Theory]
+    [InlineData(0, false)]
+    [InlineData(1, true)]
+    public void TheConvertButtonsAreShownOnlyWithTheShapeConversionFeature(int setting, bool shown)
+    {
+        environment.WriteInt32("RoadGenerator\\Features", "ShapeConversion", setting);
+        road.AddRoadShape(ShapeTypes.Repeating);
+
+        var properties = TypeDescriptor.GetProperties(road.Shapes[0]);
+
+        Assert.Equal(shown, properties["ConvertRepeatingShapeToIndividualObjects"] != null);
+        Assert.Null(properties["ConvertContinuousShapeToRepeatingShape"]);
+    }
+
+    [Fact]
+    public void ARepeatingShapeConvertsToIndividualObjects()
+    {
+        environment.WriteInt32("RoadGenerator\\Features", "ShapeConversion", 1);
+        road.AddRoadShape(ShapeTypes.Repeating);
+        var shape = road.Shapes[0];
+        ((VMRepeatingShapeObject)shape.ShapeObject).TrafficObject = new VMTrafficObject(new TrafficObject(Guid.NewGuid(), "Post", "Posts/Post"));
+
+        TypeDescriptor.GetProperties(shape)["ConvertRepeatingShapeToIndividualObjects"].SetValue(shape, true);
+
+        Assert.Empty(road.Shapes);
+        Assert.NotEmpty(road.TrafficObjects);
+    }
+
+    // --- objects and markers (J32, J33)
+
+    [Fact]
+    public void RoadObjectsAndMarkersGoThroughSerialization()
+    {
+        road.AddRoadObject(Guid.NewGuid(), 15, -1);
+        road.AddPositionMarker();
+        road.PositionMarkers[0].S = 25;
+
+        Assert.True(road.AddRoadObject(VMRoadObject.Deserialize(VMRoadObject.Serialize(road.TrafficObjects[0]))));
+        var marker = VMRoadPositionMarker.Deserialize(VMRoadPositionMarker.Serialize(road.PositionMarkers[0]));
+
+        Assert.Equal(new[] { 15.0, 15 }, road.TrafficObjects.Select(o => o.S));
+        Assert.Equal(25, marker.S);
+    }
+
+    // --- trim, close and queries (J34)
+
+    [Fact]
+    public void TrimmingAtAPointFarFromTheRoadDoesNothing()
+    {
+        var point = road.ReferenceLineCoordinatesInRange(40, 40).Single();
+        road.TrimRoad(point, false, 1);
+        Assert.Equal(40, road.Length, 3);
+
+        road.TrimRoad(new VMSplineVector(new Data.SplineVector(20, 50, 0), true), true, 1);
+        Assert.Equal(40, road.Length, 3);
+    }
+}
