@@ -12,7 +12,7 @@ namespace RoadGeneratorViewSupport.Tests;
 /// <summary>F01: editing the OpenDRIVE import configuration through the ConfigurationViewManager.</summary>
 public class ConfigurationTests
 {
-    private readonly XGrid grid = new();
+    private readonly TestGrid grid = new();
     private readonly OpenDriveConfig config = new();
 
     public ConfigurationTests()

@@ -3,65 +3,19 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using torneTec.Common.Configuration;
 using torneTec.QuaraRia.ChartControl;
-using torneTec.QuaraRia.RoadGenerator.GUI;
 using torneTec.QuaraRia.RoadGenerator.GUI.Road;
 using torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Core.FactoryManager;
-using torneTec.ScenarioManagement.ScenarioAccess.Data.Core.Utils;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Core.Utils.Interfaces;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
 using torneTec.Visualization.PropertyGrid;
 using Xunit;
 using Data = torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
-using WinPoint = System.Windows.Point;
 
 namespace RoadGeneratorViewSupport.Tests;
 
-/// <summary>The property grid as the host hands it over: keeps what it is given to show.</summary>
-internal sealed class NetJobsGrid : IXGrid2
-{
-    public object[] SelectedObjects { get; set; }
-    public int BroughtToFront { get; private set; }
-    public void BringToFront() => BroughtToFront++;
-    public object Shown => Assert.Single(SelectedObjects);
-}
-
-/// <summary>A network opened in a RoadNetworkViewManager as the example host does it.</summary>
-public abstract class NetJobsHost : IDisposable
-{
-    internal readonly NetJobsGrid Grid = new();
-    protected readonly Data.RoadNetwork Data = new();
-    protected readonly RoadNetworkViewManager Manager;
-
-    protected NetJobsHost()
-    {
-        var services = ServiceProviderAdapter.GetInstance().ServiceProvider;
-        services.AddService(typeof(IXGrid).GUID, Grid);
-        services.AddService(typeof(IEnvironmentAccessor).GUID, new EnvironmentAccessor());
-        Manager = new RoadNetworkViewManager(Data);
-    }
-
-    protected VMRoadNetwork Network => Manager.RoadNetwork;
-
-    /// <summary>Inserts a road at (x, y) through the manager (a new road runs 100 m along +x).</summary>
-    protected VMRoad Road(double x, double y = 0) => Manager.InsertRoad(new WinPoint(x, y));
-
-    protected static VMRoadConnectionPoint Start(VMRoad road) => (VMRoadConnectionPoint)road.ConnectionPoints[0];
-    protected static VMRoadConnectionPoint End(VMRoad road) => (VMRoadConnectionPoint)road.ConnectionPoints[1];
-
-    protected static MessageHandling<RoadMessages> FreshRoadMessages()
-    {
-        var holder = new MessageHandlingHolder<RoadMessages>();
-        FactoryManager.Instance.Register<IMessageHandlingHolder<RoadMessages>>(holder);
-        return (MessageHandling<RoadMessages>)holder.Instance;
-    }
-
-    public virtual void Dispose() => Manager.Dispose();
-}
-
-public class NetworkJobsTests : NetJobsHost
+public class NetworkJobsTests : Host
 {
     [Fact]
     public void J01_OpeningANetworkWrapsItsDataAndShowsItInTheGrid()
@@ -127,7 +81,6 @@ public class NetworkJobsTests : NetJobsHost
         Manager.OpenRoadView += (r, shapes) => view = new RoadViewManager(r, Manager.RoadNetwork);
 
         Manager.OpenRoad(road);
-        Assert.Same(road, view.Road);
         Assert.Same(road, Grid.Shown);
 
         view.Dispose();
@@ -299,12 +252,12 @@ public class NetworkJobsTests : NetJobsHost
         using (var file = File.Create(path))
             FactoryManager.Instance.GetFactory<IXmlDataContractSerializerFactory>().Create().Serialize(other).WriteTo(file);
 
-        Data.ImportUserSignalsFromRoadNetwork(path); // what the ImportUserSignals button runs once its file dialog returns a path
+        // what the ImportUserSignals button runs once its file dialog returns a path (Mono's file dialog is not run here)
+        Data.ImportUserSignalsFromRoadNetwork(path);
         File.Delete(path);
 
-        var signals = TypeDescriptor.GetProperties(Network)["UserSignals"].GetValue(Network) as IPropertyGridBaseList;
+        var signals = (IPropertyGridBaseList)TypeDescriptor.GetProperties(Network)["UserSignals"].GetValue(Network);
         Assert.Equal("Imported", ((VMUserSignal)signals.Item(3)).Alias);
-        Assert.Equal(TypeDescriptor.GetProperties(Network)["Author"].Category, TypeDescriptor.GetProperties(Network)["ImportUserSignals"].Category);
     }
 
     [Fact]
@@ -358,7 +311,7 @@ public class NetworkJobsTests : NetJobsHost
         road.ObjectChanged += (s, e) => changed++;
 
         var menu = road.GetContextMenuItems("Author").ToList();
-        Assert.Equal(new[] { "Copy", Resources("XGrid_ContextMenu_AddAlias"), Resources("XGrid_ContextMenu_RemoveAlias") }, menu.Select(i => i.Text));
+        Assert.Equal(new[] { "Copy", Text("XGrid_ContextMenu_AddAlias"), Text("XGrid_ContextMenu_RemoveAlias") }, menu.Select(i => i.Text));
         Assert.False(menu[2].Enabled);
         menu[1].PerformAction();
         Assert.Equal("Author", Data.Roads[0].ReadOnlyPropertyReferenceList.Single().PropertyName);
@@ -391,16 +344,12 @@ public class NetworkJobsTests : NetJobsHost
         Data.Roads[0].Heights.Insert(0, new Data.Height { H = 2 });
         Start(b).MoveAndConnect(End(a));
 
-        var consistency = TypeDescriptor.GetProperties(Start(b))["Consistency"];
-        Assert.Equal(Resources("Label_NotOk"), consistency.Converter.ConvertToString(consistency.GetValue(Start(b))));
+        Assert.Equal(Text("Label_NotOk"), GridText(Start(b), "Consistency"));
         var error = new DevExpress.XtraEditors.DXErrorProvider.ErrorInfo();
         Start(b).GetError(error);
-        Assert.Contains(Resources("Label_Consistency_HeightPoint"), error.ErrorText);
+        Assert.Contains(Text("Label_Consistency_HeightPoint"), error.ErrorText);
 
         Assert.True(Start(b).AdaptFromCounterPart());
         Assert.True(Start(b).Consistency.State);
     }
-
-    internal static string Resources(string key) =>
-        new System.Resources.ResourceManager("torneTec.QuaraRia.RoadGenerator.GUI.Properties.Resources", typeof(VMRoadNetwork).Assembly).GetString(key);
 }

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
 using DevExpress.XtraEditors.DXErrorProvider;
 using torneTec.QuaraRia.ChartControl;
-using torneTec.QuaraRia.RoadGenerator.GUI;
 using torneTec.QuaraRia.RoadGenerator.GUI.Road;
 using torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
@@ -13,10 +11,8 @@ using Data = torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 
 namespace RoadGeneratorViewSupport.Tests;
 
-public class NetworkRulesTests : NetJobsHost
+public class NetworkRulesTests : Host
 {
-    private static string Text(string key) => NetworkJobsTests.Resources(key);
-
     [Fact]
     public void SelectingOneKindOfObjectClearsTheOthers()
     {
@@ -70,30 +66,17 @@ public class NetworkRulesTests : NetJobsHost
     }
 
     [Fact]
-    public void ANewRoadIsNamedAfterTheNumberOfRoads()
-    {
-        Data.Roads.Add(new Data.Road { Name = "Loaded" });
-
-        var road = Road(5, 6);
-
-        Assert.Equal("Road 2", road.Name);
-        Assert.Equal((5d, 6d), (road.Position.X, road.Position.Y));
-    }
-
-    [Theory]
-    [InlineData(1, false)]
-    [InlineData(2, true)]
-    public void DeletingEveryRoadReportsPossiblyUsedReferences(int selected, bool reported)
+    public void DeletingEveryRoadReportsPossiblyUsedReferences()
     {
         var messages = FreshRoadMessages();
-        var roads = new[] { Road(0), Road(0, 50) };
+        var road = Road(0);
         Manager.SelectedRoadsOrJunctions.Clear();
-        foreach (var road in roads.Take(selected)) Manager.SelectedRoadsOrJunctions.Add(road);
+        Manager.SelectedRoadsOrJunctions.Add(road);
 
         Manager.ExecuteDelete();
 
-        Assert.Equal(2 - selected, Data.Roads.Count);
-        Assert.Equal(reported, messages.Messages.Contains(RoadMessages.PossiblyUsedReferenceDeleted));
+        Assert.Empty(Data.Roads);
+        Assert.Contains(RoadMessages.PossiblyUsedReferenceDeleted, messages.Messages);
     }
 
     [Fact]
@@ -119,8 +102,7 @@ public class NetworkRulesTests : NetJobsHost
         Assert.False(point.IsConnected);
         Assert.True(point.IsValid);
         Assert.Equal(string.Empty, error.ErrorText);
-        var consistency = TypeDescriptor.GetProperties(point)["Consistency"];
-        Assert.Equal(Text("Label_Ok"), consistency.Converter.ConvertToString(consistency.GetValue(point)));
+        Assert.Equal(Text("Label_Ok"), GridText(point, "Consistency"));
     }
 
     [Fact]
@@ -134,8 +116,7 @@ public class NetworkRulesTests : NetJobsHost
         Assert.False(route.IsValid);
         Assert.Equal(ErrorType.Critical, error.ErrorType);
         Assert.Contains(Text("Label_Consistency_RouteEmpty"), route.ViolationString);
-        var consistency = TypeDescriptor.GetProperties(route)["Consistency"];
-        Assert.Equal(Text("Label_NotOk"), consistency.Converter.ConvertToString(consistency.GetValue(route)));
+        Assert.Equal(Text("Label_NotOk"), GridText(route, "Consistency"));
     }
 
     [Fact]

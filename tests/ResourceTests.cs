@@ -37,6 +37,6 @@ public class ResourceTests
         }
 
         Assert.True(keys.Count > 500, $"only {keys.Count} keys found");
-        Assert.Empty(keys.Where(k => string.IsNullOrEmpty(resources.GetString(k))));
+        Assert.DoesNotContain(keys, k => string.IsNullOrEmpty(resources.GetString(k)));
     }
 }

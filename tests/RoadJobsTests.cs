@@ -2,57 +2,34 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using torneTec.Common.Configuration;
 using torneTec.QuaraRia.RoadGenerator.GUI;
 using torneTec.QuaraRia.RoadGenerator.GUI.Road;
 using torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork;
-using torneTec.Visualization.PropertyGrid;
+using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
 using Xunit;
 using Data = torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 
 namespace RoadGeneratorViewSupport.Tests;
 
 /// <summary>The road-view jobs (J23-J34), each through a road opened as the host opens it.</summary>
-public class RoadJobsTests : IDisposable
+public class RoadJobsTests : RoadHost
 {
-    private readonly XGrid grid = new();
-    private readonly RoadNetworkViewManager network;
-    private readonly VMRoad road;
-    private readonly RoadViewManager view;
-
-    public RoadJobsTests()
-    {
-        var services = ServiceProviderAdapter.GetInstance().ServiceProvider;
-        services.AddService(typeof(IXGrid).GUID, grid);
-        services.AddService(typeof(IEnvironmentAccessor).GUID, new EnvironmentAccessor());
-        network = new RoadNetworkViewManager(new Data.RoadNetwork());
-        road = network.InsertRoad(default);
-        view = new RoadViewManager(road, network.RoadNetwork);
-    }
-
-    public void Dispose()
-    {
-        view.Dispose();
-        network.Dispose();
-        grid.Dispose();
-    }
-
     [Fact]
     public void J23_SelectingASegmentShowsItInTheGridAndRaisesSelectionChanged()
     {
         RoadSelectionChangedEventArgs args = null;
         view.SelectionChanged += (s, e) => args = e;
-        Assert.Same(road, grid.SelectedObject);
+        Assert.Same(road, Grid.Shown);
 
         view.SelectedSegments.Add(road.SegmentHandler.Segments[0]);
 
-        Assert.Same(road.SegmentHandler.Segments[0], grid.SelectedObject);
+        Assert.Same(road.SegmentHandler.Segments[0], Grid.Shown);
         Assert.Equal(RoadSelectionTypes.Segment, args.NewSelection);
         view.SelectedLanes.Add(road.LaneSectionHandler.LaneSections[0].Lanes[0]);
         Assert.Empty(view.SelectedSegments);
         Assert.Equal(RoadSelectionTypes.Segment, args.OldSelection);
         view.ShowProperties();
-        Assert.Same(road, grid.SelectedObject);
+        Assert.Same(road, Grid.Shown);
     }
 
     [Fact]
@@ -86,7 +63,7 @@ public class RoadJobsTests : IDisposable
         Assert.IsType<VMCircular>(road.SegmentHandler.Segments[1]);
         Assert.Equal(length, road.SegmentHandler.Segments[1].S, 6);
         Assert.Equal(1, road.SegmentHandler.SearchS(length + 10));
-        road.SegmentHandler.ChangeType(1, Data.Interfaces.SegmentTypes.Clothoid);
+        road.SegmentHandler.ChangeType(1, SegmentTypes.Clothoid);
         Assert.IsType<VMClothoid>(road.SegmentHandler.Segments[1]);
         Assert.True(road.SegmentHandler.RemoveAt(1));
         Assert.Equal(length, road.Length, 6);
@@ -100,14 +77,14 @@ public class RoadJobsTests : IDisposable
 
         Assert.True(section.AppendLaneToRight());
         Assert.Equal("-2, 0", road.UnspecifiedLaneIndices);
-        section.GetLaneByIndex(-2).DrivingDirection = Data.Interfaces.DrivingDirectionTypes.Direct;
+        section.GetLaneByIndex(-2).DrivingDirection = DrivingDirectionTypes.Direct;
 
         Assert.Equal("-2, -1", road.DirectLaneIndices);
         Assert.Equal(2, road.DirectLanes);
         Assert.True(road.LaneSectionHandler.Insert(1, VMRoadLaneSection.Create(VMLineInterpretationTypes.torneTec)));
         Assert.Equal(2, road.LaneSectionHandler.LaneSections.Count);
         view.SelectedLaneSections.Add(road.LaneSectionHandler.LaneSections[1]);
-        Assert.Same(road.LaneSectionHandler.LaneSections[1], grid.SelectedObject);
+        Assert.Same(road.LaneSectionHandler.LaneSections[1], Grid.Shown);
     }
 
     [Fact]
@@ -128,7 +105,7 @@ public class RoadJobsTests : IDisposable
 
         Assert.Equal(3, road.HeightHandler.HeightPoints.Single(p => p.S == 40).H);
         view.SelectedHeightPoints.Add(road.HeightHandler.HeightPoints[1]);
-        Assert.Same(road.HeightHandler.HeightPoints[1], grid.SelectedObject);
+        Assert.Same(road.HeightHandler.HeightPoints[1], Grid.Shown);
     }
 
     [Fact]
@@ -140,7 +117,7 @@ public class RoadJobsTests : IDisposable
         view.SelectedLateralSlopePoints.Add(point);
 
         Assert.Equal(2, ((VMRoadStartParameter)road.Position).AngleX);
-        Assert.Same(point, grid.SelectedObject);
+        Assert.Same(point, Grid.Shown);
     }
 
     [Fact]
@@ -155,7 +132,7 @@ public class RoadJobsTests : IDisposable
 
         Assert.Equal("Continuous Continuous Repeating Repeating", string.Join(" ", road.Shapes.Select(s => s.Type)));
         view.SelectedSceneries.Add(highway);
-        Assert.Same(highway, grid.SelectedObject);
+        Assert.Same(highway, Grid.Shown);
     }
 
     [Fact]
@@ -190,7 +167,7 @@ public class RoadJobsTests : IDisposable
         Assert.Equal(nodes + 1, shape.Nodes.Count);
         Assert.Equal((s + 5, 1.0, 30.0), (Math.Round(shape.S, 6), Math.Round(shape.D, 6), shape.Rotation));
         view.SelectedShapes.Add(shape);
-        Assert.Same(shape, grid.SelectedObject);
+        Assert.Same(shape, Grid.Shown);
     }
 
     [Fact]
@@ -201,7 +178,7 @@ public class RoadJobsTests : IDisposable
         Assert.Equal((20.0, 1.5), (roadObject.S, roadObject.D));
 
         view.SelectedTrafficObjects.Add(roadObject);
-        Assert.Same(roadObject, grid.SelectedObject);
+        Assert.Same(roadObject, Grid.Shown);
 
         road.RemoveRoadObject(roadObject);
         Assert.Empty(road.TrafficObjects);
@@ -215,7 +192,7 @@ public class RoadJobsTests : IDisposable
         marker.S = 30;
 
         view.SelectedPositionMarkers.Add(marker);
-        Assert.Same(marker, grid.SelectedObject);
+        Assert.Same(marker, Grid.Shown);
 
         road.RemovePositionMarker(marker);
         Assert.Empty(road.PositionMarkers);
@@ -233,7 +210,7 @@ public class RoadJobsTests : IDisposable
         Assert.Equal(11, points.Length);
         Assert.Equal(3, road.CalculateRelativeCoordinate(new Data.Point(points[5].X, points[5].Y + 3), 5), 6);
 
-        road.SegmentHandler.ChangeType(0, Data.Interfaces.SegmentTypes.Circular);
+        road.SegmentHandler.ChangeType(0, SegmentTypes.Circular);
         road.CloseRoad();
         Assert.True(road.RoadClosed);
     }

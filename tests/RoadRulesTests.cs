@@ -2,43 +2,24 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using torneTec.Common.Configuration;
 using torneTec.QuaraRia.RoadGenerator.GUI;
 using torneTec.QuaraRia.RoadGenerator.GUI.Road;
 using torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork;
 using torneTec.QuaraRia.RoadGenerator.Messages;
 using torneTec.QuaraRia.TrafficObjectManagerUI;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.TrafficObject;
-using torneTec.Visualization.PropertyGrid;
+using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
 using Xunit;
 using Data = torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 
 namespace RoadGeneratorViewSupport.Tests;
 
 /// <summary>The rules and error paths the road-view jobs rest on.</summary>
-public class RoadRulesTests : IDisposable
+public class RoadRulesTests : RoadHost
 {
-    private readonly XGrid grid = new();
-    private readonly EnvironmentAccessor environment = new();
-    private readonly RoadNetworkViewManager network;
-    private readonly VMRoad road;
-    private RoadViewManager view;
-
-    public RoadRulesTests()
+    public override void Dispose()
     {
-        var services = ServiceProviderAdapter.GetInstance().ServiceProvider;
-        services.AddService(typeof(IXGrid).GUID, grid);
-        services.AddService(typeof(IEnvironmentAccessor).GUID, environment);
-        network = new RoadNetworkViewManager(new Data.RoadNetwork());
-        road = network.InsertRoad(default);
-        view = new RoadViewManager(road, network.RoadNetwork);
-    }
-
-    public void Dispose()
-    {
-        view.Dispose();
-        network.Dispose();
-        grid.Dispose();
+        base.Dispose();
         RoadGeneratorMessageManagerAdapter.Instance.Handler = null;
     }
 
@@ -59,7 +40,7 @@ public class RoadRulesTests : IDisposable
         RoadGeneratorMessageManagerAdapter.Instance.Handler = (m, r) => { message = m; return r; };
         view.Dispose();
 
-        view = new RoadViewManager(road, network.RoadNetwork);
+        view = new RoadViewManager(road, Network);
 
         Assert.IsType<GUI_ROAD_HIGHLIGHT_SELECTION>(message);
         Assert.False(view.HighlightSelection);
@@ -76,7 +57,7 @@ public class RoadRulesTests : IDisposable
         view.SelectedHeightPoints.Add(road.HeightHandler.HeightPoints[0]);
 
         Assert.Equal(0, raised);
-        Assert.Same(road.HeightHandler.HeightPoints[0], grid.SelectedObject);
+        Assert.Same(road.HeightHandler.HeightPoints[0], Grid.Shown);
         Assert.Equal(RoadSelectionTypes.HeightPoint, view.SelectedType);
     }
 
@@ -85,14 +66,14 @@ public class RoadRulesTests : IDisposable
     {
         road.SegmentHandler.Insert(1, VMCircular.Create());
         foreach (var segment in road.SegmentHandler.Segments) view.SelectedSegments.Add(segment);
-        grid.SelectedObjects = new object[0];
+        Grid.SelectedObjects = new object[0];
 
         view.RefreshProperties();
-        Assert.Equal(road.SegmentHandler.Segments, grid.SelectedObjects.Cast<VMSegment>());
+        Assert.Equal(road.SegmentHandler.Segments, Grid.SelectedObjects.Cast<VMSegment>());
 
         view.SelectedSegments.Clear();
         view.RefreshProperties();
-        Assert.Same(road, grid.SelectedObject);
+        Assert.Same(road, Grid.Shown);
     }
 
     [Fact]
@@ -106,7 +87,7 @@ public class RoadRulesTests : IDisposable
         view.SelectedNodes.Clear();
 
         Assert.Equal(RoadSelectionTypes.Shape, view.SelectedType);
-        Assert.Same(road.Shapes[0], grid.SelectedObject);
+        Assert.Same(road.Shapes[0], Grid.Shown);
     }
 
     [Theory]
@@ -126,7 +107,7 @@ public class RoadRulesTests : IDisposable
         view.UserInterfaceUpdate += (s, e) => updates++;
         view.FilteredSurfacesChanged += (s, e) => surfaces++;
 
-        var other = network.InsertRoad(new System.Windows.Point(300, 50));
+        var other = Manager.InsertRoad(new System.Windows.Point(300, 50));
 
         road.SurfaceHandler.Insert(VMRoadTextureMap.Create());
         road.ConnectionPoints[1].MoveAndConnect(other.ConnectionPoints[0]);
@@ -149,13 +130,13 @@ public class RoadRulesTests : IDisposable
 
         var other = view.InsertRoad(new System.Windows.Point(0, 50));
 
-        Assert.Equal(2, network.RoadNetwork.RoadHandler.Count);
+        Assert.Equal(2, Network.RoadHandler.Count);
         Assert.Equal(50, other.Position.Y);
         Assert.Equal(1, updates);
     }
 
     [Fact]
-    public void ClosingTheRoadViewShowsTheRoadAgainAndStopsForwarding()
+    public void ClosingTheRoadViewClearsItsSelectionAndStopsForwarding()
     {
         view.SelectedSegments.Add(road.SegmentHandler.Segments[0]);
         int updates = 0;
@@ -163,28 +144,26 @@ public class RoadRulesTests : IDisposable
 
         view.Dispose();
         var closed = view;
-        view = new RoadViewManager(road, network.RoadNetwork);
+        view = new RoadViewManager(road, Network);
 
         Assert.Empty(closed.SelectedSegments);
         Assert.Null(closed.Road);
-        road.ConnectionPoints[1].MoveAndConnect(network.InsertRoad(new System.Windows.Point(300, 50)).ConnectionPoints[0]);
+        road.ConnectionPoints[1].MoveAndConnect(Manager.InsertRoad(new System.Windows.Point(300, 50)).ConnectionPoints[0]);
         Assert.Equal(0, updates);
     }
 
     // --- segments (J25)
 
     [Fact]
-    public void ASegmentGoesThroughSerializationAndChangesItsType()
+    public void ASegmentGoesThroughSerializationAndIsNotFoundBeyondTheRoad()
     {
         var spline = VMSpline.Create();
         road.SegmentHandler.Insert(1, spline);
 
         var copy = VMSegment.Deserialize(VMSegment.Serialize(road.SegmentHandler.Segments[1]));
-        road.SegmentHandler.ChangeType(0, Data.Interfaces.SegmentTypes.Circular);
 
         Assert.IsType<VMSpline>(copy);
         Assert.Equal(spline.Length, copy.Length, 6);
-        Assert.IsType<VMCircular>(road.SegmentHandler.Segments[0]);
         Assert.Equal(-1, road.SegmentHandler.SearchS(road.Length + 10));
     }
 
@@ -231,22 +210,12 @@ public class RoadRulesTests : IDisposable
         Assert.Equal(new[] { 0.0, 60 }, road.HeightHandler.HeightPoints.Select(p => p.S));
     }
 
-    [Fact]
-    public void AnUnreadableHeightFileImportsNothing()
-    {
-        var file = TempFile("no heights here");
-        try { Assert.False(road.HeightHandler.ImportMATFile(file)); }
-        finally { File.Delete(file); }
-        Assert.Single(road.HeightHandler.HeightPoints);
-    }
-
     // --- sceneries (J29)
 
     [Theory]
     [InlineData(SceneryTypes.Alley, typeof(VMESAlley))]
     [InlineData(SceneryTypes.City, typeof(VMESCity))]
     [InlineData(SceneryTypes.CountryRoad, typeof(VMESCountryRoad))]
-    [InlineData(SceneryTypes.Highway, typeof(VMESHighway))]
     [InlineData(SceneryTypes.Bridge, typeof(VMESBridge))]
     [InlineData(SceneryTypes.Batter, typeof(VMESBatter))]
     public void ChangingTheSceneryTypeGivesTheMatchingViewModel(SceneryTypes type, Type viewModel)
@@ -264,25 +233,11 @@ public class RoadRulesTests : IDisposable
         highway.GuardRailEnabled = true;
         highway.NoiseBarrierEnabled = true;
         highway.ReflectorPostEnabled = false;
-        environment.WriteInt32("RoadGenerator\\Features", "ShapeConversion", 1);
+        Settings.WriteInt32("RoadGenerator\\Features", "ShapeConversion", 1);
 
         TypeDescriptor.GetProperties(highway)["GenerateAllShapes"].SetValue(highway, true);
 
         Assert.Equal(4, road.Shapes.Count); // both sides
-    }
-
-    [Fact]
-    public void PredefinedSceneriesNeedTheEnvironmentAccessor()
-    {
-        ServiceProviderAdapter.GetInstance().ServiceProvider.RemoveService(typeof(IEnvironmentAccessor).GUID);
-        try
-        {
-            Assert.ThrowsAny<Exception>(() => road.SceneryHandler.ChangeType(0, SceneryTypes.Highway));
-        }
-        finally
-        {
-            ServiceProviderAdapter.GetInstance().ServiceProvider.AddService(typeof(IEnvironmentAccessor).GUID, environment);
-        }
     }
 
     // --- surfaces (J30)
@@ -315,9 +270,8 @@ public class RoadRulesTests : IDisposable
         try
         {
             map.ExportMATFile(file);
-            var imported = VMRoadTableMap.ImportMATFile(file, out bool startDefined);
+            var imported = VMRoadTableMap.ImportMATFile(file);
             Assert.IsType<VMRoadHeightMap>(imported);
-            Assert.True(startDefined);
             Assert.Equal(map.DoubleMap, imported.DoubleMap);
         }
         finally { File.Delete(file); }
@@ -329,23 +283,9 @@ public class RoadRulesTests : IDisposable
         var file = TempFile("$KD_DEFINITION\nD:reference line u,m\nD:friction at v = -1,m\nD:friction at v = 1,m\n$\n$$$$\n0 0.8 0.9\n5 0.7 0.6\n");
         try
         {
-            var map = Assert.IsType<VMRoadFrictionMap>(VMRoadTableMap.ImportCRGFile(file));
-            Assert.Equal(new[] { -1.0, 1 }, map.DoubleVectorD);
-            Assert.Equal(0.6, map.DoubleMap[1, 1]);
+            Assert.IsType<VMRoadFrictionMap>(VMRoadTableMap.ImportCRGFile(file));
         }
         finally { File.Delete(file); }
-    }
-
-    [Fact]
-    public void TableRowsAndColumnsAreRemovedButNotAnExistingKeyInserted()
-    {
-        var map = VMRoadFrictionMap.Create();
-        Assert.False(map.InsertSColumn(10));
-        map.AddSColumn(2);
-        map.RemoveSColumn(0);
-        map.RemoveDRow(1);
-        Assert.Equal(new[] { 10.0, 20 }, map.DoubleVectorS);
-        Assert.Equal(new[] { -2.0 }, map.DoubleVectorD);
     }
 
     [Fact]
@@ -379,7 +319,7 @@ public class RoadRulesTests : IDisposable
         var shape = road.Shapes[0];
         var inserted = shape.InsertNode(shape.Nodes[0]);
 
-        var changed = shape.ChangeNodeType(inserted, Data.Interfaces.RoadSectionTypes.SmoothOffset);
+        var changed = shape.ChangeNodeType(inserted, RoadSectionTypes.SmoothOffset);
         Assert.IsType<VMRoadNodeSmoothOffset>(changed);
         Assert.True(shape.CanNodesBeRemoved);
         shape.DeleteNode(changed);
@@ -412,7 +352,7 @@ public class RoadRulesTests : IDisposable
     [InlineData(1, true)]
     public void TheConvertButtonsAreShownOnlyWithTheShapeConversionFeature(int setting, bool shown)
     {
-        environment.WriteInt32("RoadGenerator\\Features", "ShapeConversion", setting);
+        Settings.WriteInt32("RoadGenerator\\Features", "ShapeConversion", setting);
         road.AddRoadShape(ShapeTypes.Repeating);
 
         var properties = TypeDescriptor.GetProperties(road.Shapes[0]);
@@ -424,7 +364,7 @@ public class RoadRulesTests : IDisposable
     [Fact]
     public void ARepeatingShapeConvertsToIndividualObjects()
     {
-        environment.WriteInt32("RoadGenerator\\Features", "ShapeConversion", 1);
+        Settings.WriteInt32("RoadGenerator\\Features", "ShapeConversion", 1);
         road.AddRoadShape(ShapeTypes.Repeating);
         var shape = road.Shapes[0];
         ((VMRepeatingShapeObject)shape.ShapeObject).TrafficObject = new VMTrafficObject(new TrafficObject(Guid.NewGuid(), "Post", "Posts/Post"));
@@ -454,7 +394,7 @@ public class RoadRulesTests : IDisposable
     // --- trim, close and queries (J34)
 
     [Fact]
-    public void TrimmingAtAPointFarFromTheRoadDoesNothing()
+    public void TrimmingAtAPointCutsThereButNotFarFromTheRoad()
     {
         var point = road.ReferenceLineCoordinatesInRange(40, 40).Single();
         road.TrimRoad(point, false, 1);

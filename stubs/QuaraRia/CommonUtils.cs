@@ -22,9 +22,6 @@ public sealed class UndoRedoStackManager
     /// <summary>The completed steps, oldest first.</summary>
     public IReadOnlyList<string> RecordedSteps => steps;
 
-    /// <summary>True while a recording is open.</summary>
-    public bool IsRecording => depth > 0;
-
     public IDisposable StartRecording(string name)
     {
         if (depth++ == 0)

@@ -14,17 +14,12 @@ using torneTec.ScenarioManagement.ScenarioAccess.Data.TrafficObject.Interfaces;
 
 namespace torneTec.QuaraRia.TrafficObjectManagerUI;
 
-/// <summary>View model of a traffic object; forwards the object's changes.</summary>
+/// <summary>View model of a traffic object.</summary>
 public class VMTrafficObject : INotifyPropertyChanged, IDisposable
 {
     private TrafficObject trafficObject;
 
-    public VMTrafficObject(TrafficObject trafficObject)
-    {
-        this.trafficObject = trafficObject;
-        if (trafficObject != null)
-            trafficObject.PropertyChanged += OnTrafficObjectChanged;
-    }
+    public VMTrafficObject(TrafficObject trafficObject) => this.trafficObject = trafficObject;
 
     public event PropertyChangedEventHandler PropertyChanged;
 
@@ -43,25 +38,7 @@ public class VMTrafficObject : INotifyPropertyChanged, IDisposable
 
     private static ITrafficObjectService Service => FactoryManager.Instance.GetFactory<ITrafficObjectServiceHolder>().Instance;
 
-    private void OnTrafficObjectChanged(object sender, PropertyChangedEventArgs e)
-    {
-        string name = e.PropertyName switch
-        {
-            nameof(TrafficObject.Image) => nameof(ImageForXGrid),
-            nameof(TrafficObject.Guid) => nameof(InternalID),
-            _ => e.PropertyName,
-        };
-        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
-        if (name == nameof(Name))
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(DisplayName)));
-    }
-
-    public void Dispose()
-    {
-        if (trafficObject != null)
-            trafficObject.PropertyChanged -= OnTrafficObjectChanged;
-        trafficObject = null;
-    }
+    public void Dispose() => trafficObject = null;
 
     public override string ToString() => DisplayName;
 }

@@ -6,10 +6,7 @@ using System.Drawing;
 
 namespace torneTec.Visualization.PropertyGrid.ContextMenu;
 
-public interface ICustomContextMenuItems : IEnumerable<CustomContextMenuItem>
-{
-    int Count { get; }
-}
+public interface ICustomContextMenuItems : IEnumerable<CustomContextMenuItem> { }
 
 /// <summary>An object that offers context menu items for its properties (null: none).</summary>
 public interface ISupportsCustomContextMenu

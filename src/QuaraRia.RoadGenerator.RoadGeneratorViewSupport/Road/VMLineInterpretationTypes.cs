@@ -2,15 +2,15 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
 
-namespace torneTec.QuaraRia.RoadGenerator.GUI.Road;
-
-/// <summary>
-/// How the lane width is measured with respect to the lane lines, chosen in the XGrid with the picture drop-down
-/// <see cref="LineInterpretationTypesEditor"/>.
-/// </summary>
-[Editor(typeof(LineInterpretationTypesEditor), typeof(UITypeEditor))]
-public enum VMLineInterpretationTypes
+namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
 {
+  /// <summary>
+  /// How the lane width is measured with respect to the lane lines, chosen in the XGrid with the picture drop-down
+  /// <see cref="LineInterpretationTypesEditor"/>.
+  /// </summary>
+  [Editor(typeof(LineInterpretationTypesEditor), typeof(UITypeEditor))]
+  public enum VMLineInterpretationTypes
+  {
     /// <summary>
     /// The lane width includes the line.
     /// </summary>
@@ -19,4 +19,5 @@ public enum VMLineInterpretationTypes
     /// The lane width excludes the line (ISO).
     /// </summary>
     ISO,
+  }
 }

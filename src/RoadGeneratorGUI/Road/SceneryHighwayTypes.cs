@@ -1,24 +1,25 @@
-namespace torneTec.QuaraRia.RoadGenerator.GUI.Road;
-
-/// <summary>
-/// Surroundings of a highway scenery section.
-/// </summary>
-public enum SceneryHighwayTypes
+namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
 {
     /// <summary>
-    /// No settlement or forest beside the highway.
+    /// Surroundings of a highway scenery section.
     /// </summary>
-    None,
-    /// <summary>
-    /// Forest beside the highway.
-    /// </summary>
-    Forest,
-    /// <summary>
-    /// Village (rural settlement) beside the highway.
-    /// </summary>
-    Village,
-    /// <summary>
-    /// City (urban settlement) beside the highway.
-    /// </summary>
-    City,
+    public enum SceneryHighwayTypes
+    {
+        /// <summary>
+        /// No settlement or forest beside the highway.
+        /// </summary>
+        None,
+        /// <summary>
+        /// Forest beside the highway.
+        /// </summary>
+        Forest,
+        /// <summary>
+        /// Village (rural settlement) beside the highway.
+        /// </summary>
+        Village,
+        /// <summary>
+        /// City (urban settlement) beside the highway.
+        /// </summary>
+        City,
+    }
 }

@@ -2,51 +2,40 @@
 // traffic objects and the service that holds them, with a few objects of its own.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.TrafficObject.Interfaces;
 
 namespace torneTec.ScenarioManagement.ScenarioAccess.Data.TrafficObject
 {
     /// <summary>A traffic object (vehicle, sign, tree, ...) that road objects refer to by Guid.</summary>
-    public class TrafficObject : IItem, INotifyPropertyChanged
+    public class TrafficObject : IItem
     {
-        private string name, path;
-        private double orientation;
-        private bool dynamic;
         private Image image;
 
         public TrafficObject(Guid guid, string name, string path, bool dynamic = false, double orientation = 0)
         {
             Guid = guid;
-            this.name = name;
-            this.path = path;
-            this.dynamic = dynamic;
-            this.orientation = orientation;
+            Name = name;
+            Path = path;
+            Dynamic = dynamic;
+            Orientation = orientation;
         }
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         public Guid Guid { get; }
-        public string Name { get => name; set => Set(ref name, value); }
+        public string Name { get; }
 
         /// <summary>Path of the object's file, relative to the project.</summary>
-        public string Path { get => path; set => Set(ref path, value); }
+        public string Path { get; }
 
         /// <summary>Orientation of the model in degrees.</summary>
-        public double Orientation { get => orientation; set => Set(ref orientation, value); }
+        public double Orientation { get; }
 
         /// <summary>True for objects that move (vehicles, pedestrians).</summary>
-        public bool Dynamic { get => dynamic; set => Set(ref dynamic, value); }
+        public bool Dynamic { get; }
 
-        /// <summary>The object's picture; without one set, a tile with the object's initial is drawn.</summary>
-        public Image Image
-        {
-            get => image ??= DrawTile();
-            set => Set(ref image, value);
-        }
+        /// <summary>The object's picture: a tile with the object's initial.</summary>
+        public Image Image => image ??= DrawTile();
 
         private Image DrawTile()
         {
@@ -57,14 +46,6 @@ namespace torneTec.ScenarioManagement.ScenarioAccess.Data.TrafficObject
             using var format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
             g.DrawString(string.IsNullOrEmpty(Name) ? "?" : Name.Substring(0, 1).ToUpperInvariant(), font, Brushes.White, new RectangleF(0, 0, 64, 64), format);
             return bitmap;
-        }
-
-        private void Set<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
-        {
-            if (Equals(field, value))
-                return;
-            field = value;
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
         public override string ToString() => Name;

@@ -1,41 +1,42 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
-
-/// <summary>
-/// Drop-down window of the <see cref="InformationImageEditor"/>: shows an information picture in its full size.
-/// </summary>
-public class ImageViewer : UserControl
+namespace torneTec.QuaraRia.RoadGenerator.GUI.XGrid
 {
-    #region Constructors
-
     /// <summary>
-    /// Initializes a new instance of the <see cref="ImageViewer"/> class.
+    /// Drop-down window of the <see cref="InformationImageEditor"/>: shows an information picture in its full size.
     /// </summary>
-    /// <param name="image">The picture to show.</param>
-    public ImageViewer(Bitmap image)
+    public class ImageViewer : UserControl
     {
-        this.PictureBox = new PictureBox
+        #region Constructors
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ImageViewer"/> class.
+        /// </summary>
+        /// <param name="image">The picture to show.</param>
+        public ImageViewer(Bitmap image)
         {
-            Dock = DockStyle.Fill,
-            Image = image,
-            Name = "PictureBox",
-            SizeMode = PictureBoxSizeMode.Zoom,
-        };
-        this.Controls.Add(this.PictureBox);
-        this.Name = "ImageViewer";
-        this.Size = image != null ? image.Size : new Size(100, 100);
+            this.PictureBox = new PictureBox
+            {
+                Dock = DockStyle.Fill,
+                Image = image,
+                Name = "PictureBox",
+                SizeMode = PictureBoxSizeMode.Zoom,
+            };
+            this.Controls.Add(this.PictureBox);
+            this.Name = "ImageViewer";
+            this.Size = image != null ? image.Size : new Size(100, 100);
+        }
+
+        #endregion Constructors
+
+        #region Properties
+
+        /// <summary>
+        /// Gets the picture box showing the image.
+        /// </summary>
+        public PictureBox PictureBox { get; }
+
+        #endregion Properties
     }
-
-    #endregion Constructors
-
-    #region Properties
-
-    /// <summary>
-    /// Gets the picture box showing the image.
-    /// </summary>
-    public PictureBox PictureBox { get; }
-
-    #endregion Properties
 }

@@ -1,29 +1,30 @@
-using System.ComponentModel;
-using System.Drawing.Design;
-using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
-
-namespace torneTec.QuaraRia.RoadGenerator.GUI.Road;
-
-/// <summary>
-/// Drawing level of a shape, chosen in the XGrid with the drop-down <see cref="ShapeZOrderEditor"/>.
-/// </summary>
-[Editor(typeof(ShapeZOrderEditor), typeof(UITypeEditor))]
-public enum VMShapeZOrderTypes
+namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
 {
+    using System.ComponentModel;
+    using System.Drawing.Design;
+    using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
+
     /// <summary>
-    /// Lowest level.
+    /// Drawing level of a shape, chosen in the XGrid with the drop-down <see cref="ShapeZOrderEditor"/>.
     /// </summary>
-    Level1,
-    /// <summary>
-    /// Second level.
-    /// </summary>
-    Level2,
-    /// <summary>
-    /// Third level.
-    /// </summary>
-    Level3,
-    /// <summary>
-    /// Highest level.
-    /// </summary>
-    Level4,
+    [Editor(typeof(ShapeZOrderEditor), typeof(UITypeEditor))]
+    public enum VMShapeZOrderTypes
+    {
+        /// <summary>
+        /// Lowest level.
+        /// </summary>
+        Level1,
+        /// <summary>
+        /// Second level.
+        /// </summary>
+        Level2,
+        /// <summary>
+        /// Third level.
+        /// </summary>
+        Level3,
+        /// <summary>
+        /// Highest level.
+        /// </summary>
+        Level4,
+    }
 }

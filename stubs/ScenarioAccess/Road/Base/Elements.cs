@@ -96,7 +96,7 @@ public abstract class AppendableItem : OwnedElement
     private int index;
     private double s;
 
-    public virtual double Length { get => length; set => SetProperty(ref length, Math.Max(0, value)); }
+    public virtual double Length { get => length; set => SetProperty(ref length, value); }
     public int Index { get => index; internal set => SetProperty(ref index, value); }
     public double S { get => s; internal set => SetProperty(ref s, value); }
 }
@@ -108,7 +108,6 @@ public class AppendableItemHandler<T> : INotifyCollectionChanged, INotifyPropert
     [DataMember] private List<T> items = new();
     private object owner;
 
-    public AppendableItemHandler() { }
     public AppendableItemHandler(object owner) { this.owner = owner; }
 
     [field: NonSerialized] public event NotifyCollectionChangedEventHandler CollectionChanged;
@@ -147,17 +146,6 @@ public class AppendableItemHandler<T> : INotifyCollectionChanged, INotifyPropert
         Update();
         CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index));
         return item;
-    }
-
-    public bool Remove(T item) => Remove(items.IndexOf(item)) != null;
-    public int IndexOf(T item) => items.IndexOf(item);
-
-    public void Clear()
-    {
-        foreach (var item in items) item.PropertyChanged -= Item_PropertyChanged;
-        items.Clear();
-        Update();
-        CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
     }
 
     /// <summary>The item that covers the given s, or null.</summary>
@@ -211,6 +199,6 @@ public class Surface : PropertyReferenceContainer
     [DataMember] private double friction = 1.0;
     [DataMember] private SurfaceConditionTypes tireParameter;
 
-    public double Friction { get => friction; set => SetProperty(ref friction, Math.Max(0, value)); }
+    public double Friction { get => friction; set => SetProperty(ref friction, value); }
     public SurfaceConditionTypes TireParameter { get => tireParameter; set => SetProperty(ref tireParameter, value); }
 }

@@ -98,12 +98,12 @@ public abstract class Map<T> : NamedElement, IMap<T> where T : MapPoint, new()
         finally { syncing = false; }
     }
 
-    public virtual double Length { get => length; set => SetProperty(ref length, Math.Max(0, value)); }
+    public virtual double Length { get => length; set => SetProperty(ref length, value); }
 
     public virtual double Width
     {
         get => width;
-        set { if (SetProperty(ref width, Math.Max(0, value))) OnBorderChanged(); }
+        set { if (SetProperty(ref width, value)) OnBorderChanged(); }
     }
 
     public double DistanceToLeft => Width / 2;
@@ -178,11 +178,11 @@ public class HeightSineMap<T> : RegionMap<T> where T : MapPoint, new()
     public override MapTypes Type => MapTypes.HeightSineMap;
 
     /// <summary>Gap between two bumps.</summary>
-    public double Distance { get => distance; set { if (SetProperty(ref distance, Math.Max(0, value))) OnProfilesChanged(); } }
+    public double Distance { get => distance; set { if (SetProperty(ref distance, value)) OnProfilesChanged(); } }
     /// <summary>Height of a bump.</summary>
     public double Height { get => height; set { if (SetProperty(ref height, value)) OnProfilesChanged(); } }
     /// <summary>Length of one bump.</summary>
-    public double ProfileLength { get => profileLength; set { if (SetProperty(ref profileLength, Math.Max(0.01, value))) OnProfilesChanged(); } }
+    public double ProfileLength { get => profileLength; set { if (SetProperty(ref profileLength, value)) OnProfilesChanged(); } }
     /// <summary>Number of bumps (at most MaxProfileCount).</summary>
     public int ProfileCount { get => profileCount; set => SetProperty(ref profileCount, Math.Max(0, Math.Min(value, MaxProfileCount))); }
     /// <summary>How many bumps fit into the length of the map.</summary>
@@ -250,8 +250,6 @@ public class MapHandler<T> : INotifyCollectionChanged, IEnumerable<Map<T>> where
     /// <summary>Raised when the user asks to edit the table of one of the table maps.</summary>
     [field: NonSerialized] public event EditTableMapRequest EditTableMapRequestHandler;
 
-    public int Count => maps.Count;
-    public Map<T> this[int index] => maps[index];
 
     /// <summary>How the owner places the maps' start points (null: they are absolute already).</summary>
     internal IMapPlacement Placement

@@ -316,8 +316,6 @@ public abstract class TableMap<T> : Map<T>, ITableMap<T> where T : MapPoint, new
     {
         private readonly TableMap<T> map; private readonly int kind;
         public TableView(TableMap<T> map, int kind) { this.map = map; this.kind = kind; }
-        public int RowCount => kind == 2 ? 1 : map.d.Length;
-        public int ColumnCount => kind == 1 ? 1 : map.s.Length;
         public double this[int row, int column]
         {
             get => kind switch { 0 => map.GetValue(row, column), 1 => map.d[row], _ => map.s[column] };
@@ -340,7 +338,7 @@ public class FrictionMap<T> : TableMap<T> where T : MapPoint, new()
 
     public override MapTypes Type => MapTypes.FrictionMap;
     /// <summary>The constant friction (used while the type is Constant).</summary>
-    public double Friction { get => friction; set => SetProperty(ref friction, Math.Max(0, value)); }
+    public double Friction { get => friction; set => SetProperty(ref friction, value); }
     public FrictionMapType FrictionMapTableType { get => frictionMapTableType; set => SetProperty(ref frictionMapTableType, value); }
     public FrictionMapTextureType FrictionMapTextureType { get => frictionMapTextureType; set => SetProperty(ref frictionMapTextureType, value); }
 }

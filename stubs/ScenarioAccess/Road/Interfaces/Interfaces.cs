@@ -107,8 +107,6 @@ public interface IRouteSection { }
 /// <summary>A rectangular table of values (a table map or one of its axes).</summary>
 public interface ITable
 {
-    int RowCount { get; }
-    int ColumnCount { get; }
     double this[int row, int column] { get; set; }
 }
 public interface IMap<T> { MapTypes Type { get; } }

@@ -48,7 +48,7 @@ public class Junction : RoadNetworkElement, IMapPlacement
     /// <summary>If true, arms follow the connected roads (lanes, height) whenever something changes.</summary>
     public bool AutomaticAdaption { get => automaticAdaption; set { if (SetProperty(ref automaticAdaption, value) && value) AutomaticallyAdaptJunctionIfNecessary(); } }
     /// <summary>Lane width of new arms [m].</summary>
-    public double LaneWidth { get => laneWidth; set => SetProperty(ref laneWidth, Math.Max(0.1, value)); }
+    public double LaneWidth { get => laneWidth; set => SetProperty(ref laneWidth, value); }
     public bool V2XEnabled { get => v2xEnabled; set => SetProperty(ref v2xEnabled, value); }
 
     /// <summary>Border paths that cross another border or arm (empty if the junction shape is valid).</summary>

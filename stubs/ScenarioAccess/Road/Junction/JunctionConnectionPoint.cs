@@ -17,7 +17,6 @@ public class JunctionPosition : Position
     internal Action<string> Edited;
 
     public JunctionPosition() { }
-    public JunctionPosition(double x, double y, double z = 0, double angleZ = 0) : base(x, y, z, angleZ) { }
 
     public override double X { get => base.X; set { base.X = value; Edited?.Invoke(nameof(X)); } }
     public override double Y { get => base.Y; set { base.Y = value; Edited?.Invoke(nameof(Y)); } }

@@ -234,13 +234,13 @@ public class ContinuousObject : ShapeObject
 
     public override ShapeObjectTypes Type => ShapeObjectTypes.Continuous;
     public GeometryTypes GeometryType { get => geometryType; set => SetProperty(ref geometryType, value); }
-    public double Height { get => height; set => SetProperty(ref height, Math.Max(0, value)); }
-    public double Width { get => width; set => SetProperty(ref width, Math.Max(0, value)); }
+    public double Height { get => height; set => SetProperty(ref height, value); }
+    public double Width { get => width; set => SetProperty(ref width, value); }
     public double InitialOffset { get => initialOffset; set => SetProperty(ref initialOffset, value); }
     /// <summary>Distance of the posts [m].</summary>
-    public double Interval { get => interval; set => SetProperty(ref interval, Math.Max(0, value)); }
-    public double StartTerminal { get => startTerminal; set => SetProperty(ref startTerminal, Math.Max(0, value)); }
-    public double EndTerminal { get => endTerminal; set => SetProperty(ref endTerminal, Math.Max(0, value)); }
+    public double Interval { get => interval; set => SetProperty(ref interval, value); }
+    public double StartTerminal { get => startTerminal; set => SetProperty(ref startTerminal, value); }
+    public double EndTerminal { get => endTerminal; set => SetProperty(ref endTerminal, value); }
     public bool FlipFront { get => flipFront; set => SetProperty(ref flipFront, value); }
     public int TypeID { get => typeID; set => SetProperty(ref typeID, value); }
     public int ColorID { get => colorID; set => SetProperty(ref colorID, value); }
@@ -274,10 +274,10 @@ public class RepeatingObject : ShapeObject
     public override ShapeObjectTypes Type => ShapeObjectTypes.Repeating;
     public TrafficObjectContainer TrafficObjectContainer => container;
     /// <summary>Distance between two repetitions [m] (at least 0.1).</summary>
-    public double Distance { get => distance; set { if (SetProperty(ref distance, Math.Max(0.1, value))) OnPropertyChanged(nameof(AbsoluteAngleZ)); } }
-    public double GapLength { get => gapLength; set => SetProperty(ref gapLength, Math.Max(0, value)); }
+    public double Distance { get => distance; set { if (SetProperty(ref distance, value)) OnPropertyChanged(nameof(AbsoluteAngleZ)); } }
+    public double GapLength { get => gapLength; set => SetProperty(ref gapLength, value); }
     public double Height { get => height; set => SetProperty(ref height, value); }
-    public double InitialOffset { get => initialOffset; set => SetProperty(ref initialOffset, Math.Max(0, value)); }
+    public double InitialOffset { get => initialOffset; set => SetProperty(ref initialOffset, value); }
     /// <summary>Lateral offset of the objects from the course [m].</summary>
     public double OffsetToOwner { get => offsetToOwner; set => SetProperty(ref offsetToOwner, value); }
     public double RelativeAngleX { get => relativeAngleX; set => SetProperty(ref relativeAngleX, value); }

@@ -260,11 +260,4 @@ internal static class NetMath
         if (a <= -180) a += 360;
         return a;
     }
-
-    /// <summary>Rotates (x, y) about (cx, cy) by angle [°].</summary>
-    public static (double X, double Y) Rotate(double x, double y, double cx, double cy, double angle)
-    {
-        double r = angle * Math.PI / 180, c = Math.Cos(r), s = Math.Sin(r);
-        return (cx + c * (x - cx) - s * (y - cy), cy + s * (x - cx) + c * (y - cy));
-    }
 }

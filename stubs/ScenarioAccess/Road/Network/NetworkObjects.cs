@@ -108,7 +108,6 @@ public class RoadObject : EnvironmentObject
     [DataMember] private bool enableAbsoluteCoordinates, useLaneMapping;
     [DataMember] private int[] laneMapping = new int[0];
 
-    public RoadObject() { }
     public RoadObject(Guid trafficObjectGuid, double s, double d) { TrafficObjectGuid = trafficObjectGuid; this.s = s; this.d = d; }
 
     /// <summary>The road the object stands on.</summary>

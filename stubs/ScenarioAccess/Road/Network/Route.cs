@@ -48,8 +48,6 @@ public class CheckedTrajectory : ICheckedTrajectory
         }
     }
 
-    public bool IsValid => Violation == TrajectoryViolationTypes.None;
-
     /// <summary>Length of the course [m].</summary>
     public double Length
     {

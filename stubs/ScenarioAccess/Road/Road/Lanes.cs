@@ -22,8 +22,8 @@ public class V2XLaneProperties : PropertyReferenceContainer, IV2XLaneProperties
 
     public V2XLaneAttributeType LaneAttribute { get => laneAttribute; set => SetProperty(ref laneAttribute, value); }
     public V2XLaneSharingType LaneSharing { get => laneSharing; set => SetProperty(ref laneSharing, value); }
-    public int NumberOfGridPoints { get => numberOfGridPoints; set => SetProperty(ref numberOfGridPoints, Math.Max(0, value)); }
-    public double Radius { get => radius; set => SetProperty(ref radius, Math.Max(0, value)); }
+    public int NumberOfGridPoints { get => numberOfGridPoints; set => SetProperty(ref numberOfGridPoints, value); }
+    public double Radius { get => radius; set => SetProperty(ref radius, value); }
     public int SignalGroupID { get => signalGroupID; set => SetProperty(ref signalGroupID, value); }
 
     public void CopyFrom(IV2XLaneProperties s)
@@ -63,7 +63,7 @@ public abstract class BasicLane : PropertyReferenceContainer, IBasicLane
     private ReadOnlyObservableCollectionWithPublicEvents<ILaneLink> roSuccessors, roPredecessors;
 
     public ILaneSection Owner { get; internal set; }
-    public double Width { get => width; set => SetProperty(ref width, Math.Max(0, value)); }
+    public double Width { get => width; set => SetProperty(ref width, value); }
     public DrivingDirectionTypes DrivingDirection { get => drivingDirection; set => SetProperty(ref drivingDirection, value); }
     public bool IsDrivable { get => isDrivable; set => SetProperty(ref isDrivable, value); }
     public int LaneIndex { get => laneIndex; set => SetProperty(ref laneIndex, value); }
@@ -271,11 +271,11 @@ public class LaneSection : AppendableItem, ILaneSection
     public LaneList Lanes => lanes;
     INotifyCollectionChanged ILaneSection.Lanes => lanes;
     public AdditionalFlags InternalFlags { get => internalFlags; internal set => SetProperty(ref internalFlags, value); }
-    public double LeftBorderWidth { get => leftBorderWidth; set => SetProperty(ref leftBorderWidth, Math.Max(0, value)); }
-    public double RightBorderWidth { get => rightBorderWidth; set => SetProperty(ref rightBorderWidth, Math.Max(0, value)); }
+    public double LeftBorderWidth { get => leftBorderWidth; set => SetProperty(ref leftBorderWidth, value); }
+    public double RightBorderWidth { get => rightBorderWidth; set => SetProperty(ref rightBorderWidth, value); }
     /// <summary>Lateral shift of the lanes to the left of the reference line [m].</summary>
     public double OffsetReferenceLine { get => offsetReferenceLine; set => SetProperty(ref offsetReferenceLine, value); }
-    public double TransitionLength { get => transitionLength; set => SetProperty(ref transitionLength, Math.Max(0, value)); }
+    public double TransitionLength { get => transitionLength; set => SetProperty(ref transitionLength, value); }
 
     /// <summary>Index of the preferred lane in driving direction (0 if none); setting it marks that lane.</summary>
     public int PreferredDirectLaneIndex { get => GetLanes().FirstOrDefault(l => l.IsPreferredDirect)?.LaneIndex ?? 0; set => Prefer(value, true); }

@@ -27,7 +27,7 @@ public class SolidLine : BasicLine
     [DataMember] private LineElementPosition lineElementPosition = new();
 
     public virtual SingleLineTypes Type => SingleLineTypes.eSolid;
-    public double Width { get => width; set => SetProperty(ref width, Math.Max(0, value)); }
+    public double Width { get => width; set => SetProperty(ref width, value); }
     public int LineColorArgb { get => lineColorArgb; set { if (SetProperty(ref lineColorArgb, value)) OnPropertyChanged(nameof(LineColor)); } }
     public Color LineColor { get => Color.FromArgb(lineColorArgb); set => LineColorArgb = value.ToArgb(); }
     public LineTextureTypes LineTexture { get => lineTexture; set => SetProperty(ref lineTexture, value); }
@@ -51,8 +51,8 @@ public class DashLine : SolidLine
 
     public override SingleLineTypes Type => SingleLineTypes.eDash;
     public bool CutEndLine { get => cutEndLine; set => SetProperty(ref cutEndLine, value); }
-    public double GapLength { get => gapLength; set => SetProperty(ref gapLength, Math.Max(0, value)); }
-    public double LineLength { get => lineLength; set => SetProperty(ref lineLength, Math.Max(0, value)); }
+    public double GapLength { get => gapLength; set => SetProperty(ref gapLength, value); }
+    public double LineLength { get => lineLength; set => SetProperty(ref lineLength, value); }
 
     public override void CopyFrom(SolidLine source)
     {
@@ -89,7 +89,6 @@ public class LineConnector : PropertyReferenceContainer
     [DataMember] private LineDistanceTextureTypes lineDistanceTexture;
     [DataMember] private SolidLine spacingLine = new();
 
-    public LineConnector() : this(SingleLineTypes.eSolid) { }
     public LineConnector(SingleLineTypes type) => line = SolidLine.Create(type);
 
     public SolidLine Line => line;
@@ -107,7 +106,7 @@ public class LineConnector : PropertyReferenceContainer
         }
     }
     public LineConnector AdditionalConnector { get => additionalConnector; internal set => SetProperty(ref additionalConnector, value); }
-    public double LineDistance { get => lineDistance; set => SetProperty(ref lineDistance, Math.Max(0, value)); }
+    public double LineDistance { get => lineDistance; set => SetProperty(ref lineDistance, value); }
     public Color LineDistanceColor { get => Color.FromArgb(lineDistanceColorArgb); set => SetProperty(ref lineDistanceColorArgb, value.ToArgb()); }
     public LineDistanceTextureTypes LineDistanceTexture { get => lineDistanceTexture; set => SetProperty(ref lineDistanceTexture, value); }
     public double Margin { get => margin; set => SetProperty(ref margin, value); }

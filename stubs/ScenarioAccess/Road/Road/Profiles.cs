@@ -168,7 +168,7 @@ public class Height : SPoint
     }
     /// <summary>Slope [%].</summary>
     public double SlopeGradient { get => Math.Tan(SlopeAngle / Geo.Deg) * 100; set => SlopeAngle = Math.Atan(value / 100) * Geo.Deg; }
-    public double TransitionLength { get => transitionLength; set { if (SetProperty(ref transitionLength, Math.Max(0, value))) OnPropertyChanged(nameof(ActualTransitionLength)); } }
+    public double TransitionLength { get => transitionLength; set { if (SetProperty(ref transitionLength, value)) OnPropertyChanged(nameof(ActualTransitionLength)); } }
     /// <summary>The transition length that fits between the neighbouring points (at most half the distance to each).</summary>
     public double ActualTransitionLength
     {

@@ -20,7 +20,7 @@ public class ESBaseItem : PropertyReferenceContainer, IESBaseItem
 
     public ESSideSelectionTypes SideSelectionType { get => sideSelectionType; set => SetProperty(ref sideSelectionType, value); }
     public bool Enabled { get => enabled; set => SetProperty(ref enabled, value); }
-    public double Width { get => width; set => SetProperty(ref width, Math.Max(0, value)); }
+    public double Width { get => width; set => SetProperty(ref width, value); }
     public double Height { get => height; set => SetProperty(ref height, value); }
 }
 
@@ -32,10 +32,10 @@ public class ESObjectRow : ESBaseItem
     [DataMember] private WallStyle style;
 
     public double DistanceToRoad { get => distanceToRoad; set => SetProperty(ref distanceToRoad, value); }
-    public double InitialOffset { get => initialOffset; set => SetProperty(ref initialOffset, Math.Max(0, value)); }
-    public double Interval { get => interval; set => SetProperty(ref interval, Math.Max(0.1, value)); }
-    public double StartTerminal { get => startTerminal; set => SetProperty(ref startTerminal, Math.Max(0, value)); }
-    public double EndTerminal { get => endTerminal; set => SetProperty(ref endTerminal, Math.Max(0, value)); }
+    public double InitialOffset { get => initialOffset; set => SetProperty(ref initialOffset, value); }
+    public double Interval { get => interval; set => SetProperty(ref interval, value); }
+    public double StartTerminal { get => startTerminal; set => SetProperty(ref startTerminal, value); }
+    public double EndTerminal { get => endTerminal; set => SetProperty(ref endTerminal, value); }
     public WallStyle Style { get => style; set => SetProperty(ref style, value); }
 
     /// <summary>Turns the row into a repeating shape on the road.</summary>
@@ -72,7 +72,7 @@ public class ESArea : ESBaseItem
     [DataMember] private AreaType areaType;
 
     public double Margin { get => margin; set => SetProperty(ref margin, value); }
-    public double GapWidth { get => gapWidth; set => SetProperty(ref gapWidth, Math.Max(0, value)); }
+    public double GapWidth { get => gapWidth; set => SetProperty(ref gapWidth, value); }
     public ESTextureTypes Texture { get => texture; set => SetProperty(ref texture, value); }
     public ESSideWalkTextureTypes SidewalkTexture { get => sidewalkTexture; set => SetProperty(ref sidewalkTexture, value); }
     public ForestDensityType ForestDensityType { get => forestDensityType; set => SetProperty(ref forestDensityType, value); }
@@ -93,7 +93,7 @@ public abstract class EnvironmentSection : AppendableItem
 
     public abstract new EnvironmentSectionTypes Type { get; }
     public ESSideSelectionTypes SideSelection { get => sideSelection; set => SetProperty(ref sideSelection, value); }
-    public double SpeedLimit { get => speedLimit; set => SetProperty(ref speedLimit, Math.Max(0, value)); }
+    public double SpeedLimit { get => speedLimit; set => SetProperty(ref speedLimit, value); }
     public AdditionalFlags InternalFlags { get => internalFlags; internal set => SetProperty(ref internalFlags, value); }
     public ReadOnlyCollection<ESBaseItem> ReadOnlyESItems => readOnlyItems ??= new ReadOnlyCollection<ESBaseItem>(items);
 
@@ -107,7 +107,7 @@ public class ESBatter : EnvironmentSection
 {
     [DataMember] private double margin = 1;
     public override EnvironmentSectionTypes Type => EnvironmentSectionTypes.Batter;
-    public double Margin { get => margin; set => SetProperty(ref margin, Math.Max(0, value)); }
+    public double Margin { get => margin; set => SetProperty(ref margin, value); }
 }
 
 /// <summary>A bridge: deck height and margin, with a railing on each side.</summary>
@@ -118,7 +118,7 @@ public class ESBridge : EnvironmentSection
     public ESBridge() { Add(new ESObjectRow { Enabled = true, Height = 1 }); }
     public override EnvironmentSectionTypes Type => EnvironmentSectionTypes.Bridge;
     public double Height { get => height; set => SetProperty(ref height, value); }
-    public double Margin { get => margin; set => SetProperty(ref margin, Math.Max(0, value)); }
+    public double Margin { get => margin; set => SetProperty(ref margin, value); }
 }
 
 /// <summary>No scenery (at junction borders).</summary>
@@ -204,7 +204,6 @@ public class ESPredefinedAlley : ESPredefined
 [DataContract]
 public class EnvironmentSectionHandler : AppendableItemHandler<EnvironmentSection>
 {
-    public EnvironmentSectionHandler() { }
     public EnvironmentSectionHandler(object owner) : base(owner) { }
 
     public static EnvironmentSection Create(EnvironmentSectionTypes type) => type switch

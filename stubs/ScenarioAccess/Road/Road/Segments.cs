@@ -326,7 +326,6 @@ public class SegmentHandler : AppendableItemHandler<Segment>
 {
     [DataMember] private SplineVector startParameter = new();
 
-    public SegmentHandler() { }
     public SegmentHandler(object owner) : base(owner) { }
 
     /// <summary>Where the first segment starts: X, Y and heading (Tangent [°]).</summary>

@@ -1,29 +1,29 @@
-using System;
-using System.ComponentModel;
-using System.Drawing.Design;
-using torneTec.QuaraRia.RoadGenerator.GUI.Properties;
-using torneTec.QuaraRia.RoadGenerator.GUI.Road;
-using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
-using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
-using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
-using torneTec.Visualization;
-using torneTec.Visualization.PropertyGrid;
-using FrictionMapTextureType = torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces.FrictionMapTextureType;
-
-namespace torneTec.QuaraRia.RoadGenerator.GUI.Junction;
-
-/// <summary>
-/// View model of a junction friction map (torneTec.ScenarioManagement.ScenarioAccess.Data.Road.FrictionMap).
-/// </summary>
-[Serializable]
-public class VMJunctionFrictionMap : VMJunctionTableMap
+namespace torneTec.QuaraRia.RoadGenerator.GUI.Junction
 {
+  using System;
+  using System.ComponentModel;
+  using System.Drawing.Design;
+  using torneTec.QuaraRia.RoadGenerator.GUI.Properties;
+  using torneTec.QuaraRia.RoadGenerator.GUI.Road;
+  using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
+  using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
+  using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
+  using torneTec.Visualization;
+  using torneTec.Visualization.PropertyGrid;
+  using FrictionMapTextureType = torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces.FrictionMapTextureType;
+
+  /// <summary>
+  /// View model of a junction friction map (torneTec.ScenarioManagement.ScenarioAccess.Data.Road.FrictionMap).
+  /// </summary>
+  [Serializable]
+  public class VMJunctionFrictionMap : VMJunctionTableMap
+  {
     #region Fields
 
     private FrictionMap<JunctionMapPoint> encapsulatedObject;
     private VMImageSelector textureSelector = new VMImageSelector();
 
-    #endregion Fields
+    #endregion
 
     #region Constructor
 
@@ -32,27 +32,23 @@ public class VMJunctionFrictionMap : VMJunctionTableMap
     /// </summary>
     /// <param name="frictionMap">The friction map of the junction.</param>
     public VMJunctionFrictionMap(FrictionMap<JunctionMapPoint> frictionMap)
-        : base(frictionMap)
+      : base(frictionMap)
     {
-        encapsulatedObject = frictionMap;
-        encapsulatedObject.PropertyChanged += EncapsulatedObject_PropertyChanged;
-        InitializeTextureSelector();
+      encapsulatedObject = frictionMap;
+      encapsulatedObject.PropertyChanged += EncapsulatedObject_PropertyChanged;
+      InitializeTextureSelector();
     }
 
-    #endregion Constructor
+    #endregion
 
     #region Properties
 
-    /// <inheritdoc/>
     public override double[,] DoubleMap => encapsulatedObject.DoubleMap;
 
-    /// <inheritdoc/>
     public override double[] DoubleVectorD => encapsulatedObject.DoubleVectorD;
 
-    /// <inheritdoc/>
     public override double[] DoubleVectorS => encapsulatedObject.DoubleVectorS;
 
-    /// <inheritdoc/>
     public override int TableSize => encapsulatedObject.TableSize;
 
     /// <summary>
@@ -60,7 +56,6 @@ public class VMJunctionFrictionMap : VMJunctionTableMap
     /// </summary>
     internal override Map<JunctionMapPoint> EncapsulatedObject => encapsulatedObject;
 
-    /// <inheritdoc/>
     public override string Group => Resources.Label_SurfaceGroup_Friction;
 
     /// <summary>
@@ -76,8 +71,8 @@ public class VMJunctionFrictionMap : VMJunctionTableMap
     [HelpID(0x1F8000B6)]
     public double Friction
     {
-        get => encapsulatedObject.Friction;
-        set => encapsulatedObject.Friction = value;
+      get => encapsulatedObject.Friction;
+      set => encapsulatedObject.Friction = value;
     }
 
     /// <summary>
@@ -90,42 +85,37 @@ public class VMJunctionFrictionMap : VMJunctionTableMap
     [HelpID(0x1F8000B7)]
     public VMFrictionMapTypes FrictionMapTableType
     {
-        get => encapsulatedObject.FrictionMapTableType == FrictionMapType.Table ? VMFrictionMapTypes.Table : VMFrictionMapTypes.Constant;
-        set => encapsulatedObject.FrictionMapTableType = value == VMFrictionMapTypes.Table ? FrictionMapType.Table : FrictionMapType.Constant;
+      get => encapsulatedObject.FrictionMapTableType == FrictionMapType.Table ? VMFrictionMapTypes.Table : VMFrictionMapTypes.Constant;
+      set => encapsulatedObject.FrictionMapTableType = value == VMFrictionMapTypes.Table ? FrictionMapType.Table : FrictionMapType.Constant;
     }
 
-    /// <inheritdoc/>
     [DependencyInvokeBinding("FrictionMapTableType", VMFrictionMapTypes.Constant)]
     [LocalizedCategory("XGrid_FrictionMapCategory")]
     [ReadOnly(false)]
     [HelpID(0x1F80010F)]
     public override double Length
     {
-        get => encapsulatedObject.Length;
-        set => encapsulatedObject.Length = value;
+      get => encapsulatedObject.Length;
+      set => encapsulatedObject.Length = value;
     }
 
-    /// <inheritdoc/>
     public override ITable Map => encapsulatedObject.Map;
 
-    /// <inheritdoc/>
     public override string MapType => Resources.Surface_Type_FrictionMap;
 
-    /// <inheritdoc/>
     [LocalizedCategory("XGrid_FrictionMapCategory")]
     [HelpID(0x1E000006)]
     public override string Name
     {
-        get => encapsulatedObject.Name;
-        set => encapsulatedObject.Name = value;
+      get => encapsulatedObject.Name;
+      set => encapsulatedObject.Name = value;
     }
 
-    /// <inheritdoc/>
     [DependencyInvokeBinding("FrictionMapTableType", VMFrictionMapTypes.Table)]
     public override bool Table
     {
-        get => encapsulatedObject.Table;
-        set => encapsulatedObject.Table = value;
+      get => encapsulatedObject.Table;
+      set => encapsulatedObject.Table = value;
     }
 
     /// <summary>
@@ -138,90 +128,67 @@ public class VMJunctionFrictionMap : VMJunctionTableMap
     [HelpID(0x1F80002B)]
     public VMImageSelector TextureType
     {
-        get
-        {
-            textureSelector.SelectedItem = (int)encapsulatedObject.FrictionMapTextureType;
-            return textureSelector;
-        }
-        set => encapsulatedObject.FrictionMapTextureType = (FrictionMapTextureType)value.SelectedItem;
+      get
+      {
+        textureSelector.SelectedItem = (int)encapsulatedObject.FrictionMapTextureType;
+        return textureSelector;
+      }
+      set => encapsulatedObject.FrictionMapTextureType = (FrictionMapTextureType)value.SelectedItem;
     }
 
-    /// <inheritdoc/>
     [LocalizedCategory("XGrid_FrictionMapCategory")]
     [HelpID(0x1F800110)]
     public override MapTypes Type => MapTypes.FrictionMap;
 
-    /// <inheritdoc/>
     public override ITable VectorD => encapsulatedObject.VectorD;
 
-    /// <inheritdoc/>
     public override ITable VectorS => encapsulatedObject.VectorS;
 
-    /// <inheritdoc/>
     [DependencyInvokeBinding("FrictionMapTableType", VMFrictionMapTypes.Constant)]
     [LocalizedCategory("XGrid_FrictionMapCategory")]
     [ReadOnly(false)]
     [HelpID(0x1F800111)]
     public override double Width
     {
-        get => encapsulatedObject.Width;
-        set => encapsulatedObject.Width = value;
+      get => encapsulatedObject.Width;
+      set => encapsulatedObject.Width = value;
     }
 
-    #endregion Properties
+    #endregion
 
     #region Public Methods
 
-    /// <summary>
-    /// Creates a view model over a new friction map.
-    /// </summary>
-    /// <returns>The new view model.</returns>
-    public static VMJunctionFrictionMap Create()
-    {
-        return new VMJunctionFrictionMap(new FrictionMap<JunctionMapPoint>());
-    }
-
-    /// <inheritdoc/>
     public override void AddDRow(int position) => encapsulatedObject.AddDRow(position);
 
-    /// <inheritdoc/>
     public override void AddSColumn(int position) => encapsulatedObject.AddSColumn(position);
 
-    /// <inheritdoc/>
     public override bool InsertDRow(double newValue) => encapsulatedObject.InsertDRow(newValue);
 
-    /// <inheritdoc/>
     public override bool InsertSColumn(double newValue) => encapsulatedObject.InsertSColumn(newValue);
 
-    /// <inheritdoc/>
     public override void RemoveDRow(int position) => encapsulatedObject.RemoveDRow(position);
 
-    /// <inheritdoc/>
     public override void RemoveSColumn(int position) => encapsulatedObject.RemoveSColumn(position);
 
-    /// <inheritdoc/>
     public override void ExportMATFile(string filepath) => encapsulatedObject.ExportMATFile(filepath);
 
-    /// <inheritdoc/>
     public override bool ReadMATFile(string filePath) => encapsulatedObject.ReadMATFile(filePath);
 
-    /// <inheritdoc/>
     public override Type GetType() => encapsulatedObject.GetType();
 
-    /// <inheritdoc/>
     public override void Dispose()
     {
-        textureSelector?.Dispose();
+      textureSelector?.Dispose();
 
-        if (encapsulatedObject != null)
-        {
-            encapsulatedObject.PropertyChanged -= EncapsulatedObject_PropertyChanged;
-        }
+      if (encapsulatedObject != null)
+      {
+        encapsulatedObject.PropertyChanged -= EncapsulatedObject_PropertyChanged;
+      }
 
-        base.Dispose();
+      base.Dispose();
     }
 
-    #endregion Public Methods
+    #endregion
 
     #region Protected Methods
 
@@ -233,30 +200,30 @@ public class VMJunctionFrictionMap : VMJunctionTableMap
     /// <returns>The modified property descriptor or null to hide it.</returns>
     protected override PropertyDescriptor FilterModify(PropertyDescriptor originalPropertydescriptor)
     {
-        if (originalPropertydescriptor == null)
-        {
-            return originalPropertydescriptor;
-        }
+      if (originalPropertydescriptor == null)
+      {
+        return originalPropertydescriptor;
+      }
 
-        if (originalPropertydescriptor.Name.Equals("Friction") && FrictionMapTableType == VMFrictionMapTypes.Table)
-        {
-            return null;
-        }
+      if (originalPropertydescriptor.Name.Equals("Friction") && FrictionMapTableType == VMFrictionMapTypes.Table)
+      {
+        return null;
+      }
 
-        if (originalPropertydescriptor.Name.Equals("Table") && FrictionMapTableType == VMFrictionMapTypes.Constant)
-        {
-            return null;
-        }
+      if (originalPropertydescriptor.Name.Equals("Table") && FrictionMapTableType == VMFrictionMapTypes.Constant)
+      {
+        return null;
+      }
 
-        if (originalPropertydescriptor.Name.Equals("Table") || originalPropertydescriptor.Name.Equals("TextureType") ||
-            originalPropertydescriptor.Name.Equals("AbsoluteStartPoint") || originalPropertydescriptor.Name.Equals("RelativeStartPoint"))
-        {
-            AddAttributePropertyDescriptor descriptor = new AddAttributePropertyDescriptor(originalPropertydescriptor);
-            descriptor.AddAttribute(new LocalizedCategoryAttribute("XGrid_FrictionMapCategory"));
-            return descriptor;
-        }
+      if (originalPropertydescriptor.Name.Equals("Table") || originalPropertydescriptor.Name.Equals("TextureType") ||
+        originalPropertydescriptor.Name.Equals("AbsoluteStartPoint") || originalPropertydescriptor.Name.Equals("RelativeStartPoint"))
+      {
+        AddAttributePropertyDescriptor descriptor = new AddAttributePropertyDescriptor(originalPropertydescriptor);
+        descriptor.AddAttribute(new LocalizedCategoryAttribute("XGrid_FrictionMapCategory"));
+        return descriptor;
+      }
 
-        return base.FilterModify(originalPropertydescriptor);
+      return base.FilterModify(originalPropertydescriptor);
     }
 
     /// <summary>
@@ -266,34 +233,35 @@ public class VMJunctionFrictionMap : VMJunctionTableMap
     /// <param name="propertyName">Name of the property.</param>
     protected override void ModifyContextMenuItems(torneTec.Visualization.PropertyGrid.ContextMenu.CustomContextMenuItems items, string propertyName)
     {
-        if ((propertyName?.Equals("FrictionMapTableType") == true) || (propertyName?.Equals("Table") == true))
-        {
-            return;
-        }
+      if ((propertyName?.Equals("FrictionMapTableType") == true) || (propertyName?.Equals("Table") == true))
+      {
+        return;
+      }
 
-        base.ModifyContextMenuItems(items, propertyName);
+      base.ModifyContextMenuItems(items, propertyName);
     }
 
-    #endregion Protected Methods
+    #endregion
 
     #region Private Methods
 
     private void EncapsulatedObject_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
-        FirePropertyChangedEvent(e.PropertyName);
+      FirePropertyChangedEvent(e.PropertyName);
 
-        if (e.PropertyName.Equals("FrictionMapTableType") || e.PropertyName.Equals("Friction") ||
-            e.PropertyName.Equals("FrictionMapTextureType"))
-        {
-            FireObjectChangedEvent();
-        }
+      if (e.PropertyName.Equals("FrictionMapTableType") || e.PropertyName.Equals("Friction") ||
+        e.PropertyName.Equals("FrictionMapTextureType"))
+      {
+        FireObjectChangedEvent();
+      }
     }
 
     private void InitializeTextureSelector()
     {
-        textureSelector.SelectedItem = (int)encapsulatedObject.FrictionMapTextureType;
-        textureSelector.ImageGroups.Add(ImageGroupProvider.Instance.GetImageGroup(ImageGroups.FrictionMap));
+      textureSelector.SelectedItem = (int)encapsulatedObject.FrictionMapTextureType;
+      textureSelector.ImageGroups.Add(ImageGroupProvider.Instance.GetImageGroup(ImageGroups.FrictionMap));
     }
 
-    #endregion Private Methods
+    #endregion
+  }
 }

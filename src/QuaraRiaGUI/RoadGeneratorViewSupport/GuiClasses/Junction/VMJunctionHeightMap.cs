@@ -1,25 +1,25 @@
-using System;
-using System.ComponentModel;
-using torneTec.QuaraRia.RoadGenerator.GUI.Properties;
-using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
-using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
-using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
-using torneTec.Visualization;
-using torneTec.Visualization.PropertyGrid.ContextMenu;
-
-namespace torneTec.QuaraRia.RoadGenerator.GUI.Junction;
-
-/// <summary>
-/// View model of a junction height map (torneTec.ScenarioManagement.ScenarioAccess.Data.Road.HeightMap).
-/// </summary>
-[Serializable]
-public class VMJunctionHeightMap : VMJunctionTableMap
+namespace torneTec.QuaraRia.RoadGenerator.GUI.Junction
 {
+  using System;
+  using System.ComponentModel;
+  using torneTec.QuaraRia.RoadGenerator.GUI.Properties;
+  using torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
+  using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
+  using torneTec.ScenarioManagement.ScenarioAccess.Data.Road.Interfaces;
+  using torneTec.Visualization;
+  using torneTec.Visualization.PropertyGrid.ContextMenu;
+
+  /// <summary>
+  /// View model of a junction height map (torneTec.ScenarioManagement.ScenarioAccess.Data.Road.HeightMap).
+  /// </summary>
+  [Serializable]
+  public class VMJunctionHeightMap : VMJunctionTableMap
+  {
     #region Fields
 
     private HeightMap<JunctionMapPoint> encapsulatedObject;
 
-    #endregion Fields
+    #endregion
 
     #region Constructor
 
@@ -28,26 +28,22 @@ public class VMJunctionHeightMap : VMJunctionTableMap
     /// </summary>
     /// <param name="heightMap">The height map of the junction.</param>
     public VMJunctionHeightMap(HeightMap<JunctionMapPoint> heightMap)
-        : base(heightMap)
+      : base(heightMap)
     {
-        encapsulatedObject = heightMap;
-        encapsulatedObject.PropertyChanged += EncapsulatedObject_PropertyChanged;
+      encapsulatedObject = heightMap;
+      encapsulatedObject.PropertyChanged += EncapsulatedObject_PropertyChanged;
     }
 
-    #endregion Constructor
+    #endregion
 
     #region Properties
 
-    /// <inheritdoc/>
     public override double[,] DoubleMap => encapsulatedObject.DoubleMap;
 
-    /// <inheritdoc/>
     public override double[] DoubleVectorD => encapsulatedObject.DoubleVectorD;
 
-    /// <inheritdoc/>
     public override double[] DoubleVectorS => encapsulatedObject.DoubleVectorS;
 
-    /// <inheritdoc/>
     public override int TableSize => encapsulatedObject.TableSize;
 
     /// <summary>
@@ -55,112 +51,83 @@ public class VMJunctionHeightMap : VMJunctionTableMap
     /// </summary>
     internal override Map<JunctionMapPoint> EncapsulatedObject => encapsulatedObject;
 
-    /// <inheritdoc/>
     public override string Group => Resources.Label_SurfaceGroup_Height;
 
-    /// <inheritdoc/>
     [LocalizedCategory("XGrid_HeightMapCategory")]
     [HelpID(528482538)]
     public override double Length
     {
-        get => encapsulatedObject.Length;
-        set => encapsulatedObject.Length = value;
+      get => encapsulatedObject.Length;
+      set => encapsulatedObject.Length = value;
     }
 
-    /// <inheritdoc/>
     public override ITable Map => encapsulatedObject.Map;
 
-    /// <inheritdoc/>
     public override string MapType => Resources.Surface_Type_HeightMap;
 
-    /// <inheritdoc/>
     [LocalizedCategory("XGrid_HeightMapCategory")]
     [HelpID(503316487)]
     public override string Name
     {
-        get => encapsulatedObject.Name;
-        set => encapsulatedObject.Name = value;
+      get => encapsulatedObject.Name;
+      set => encapsulatedObject.Name = value;
     }
 
-    /// <inheritdoc/>
     public override bool Table
     {
-        get => encapsulatedObject.Table;
-        set => encapsulatedObject.Table = value;
+      get => encapsulatedObject.Table;
+      set => encapsulatedObject.Table = value;
     }
 
-    /// <inheritdoc/>
     [LocalizedCategory("XGrid_HeightMapCategory")]
     [HelpID(528482539)]
     public override MapTypes Type => MapTypes.Height;
 
-    /// <inheritdoc/>
     public override ITable VectorD => encapsulatedObject.VectorD;
 
-    /// <inheritdoc/>
     public override ITable VectorS => encapsulatedObject.VectorS;
 
-    /// <inheritdoc/>
     [LocalizedCategory("XGrid_HeightMapCategory")]
     [HelpID(528482540)]
     public override double Width
     {
-        get => encapsulatedObject.Width;
-        set => encapsulatedObject.Width = value;
+      get => encapsulatedObject.Width;
+      set => encapsulatedObject.Width = value;
     }
 
-    #endregion Properties
+    #endregion
 
     #region Public Methods
 
-    /// <summary>
-    /// Creates a view model over a new height map.
-    /// </summary>
-    /// <returns>The new view model.</returns>
-    public static VMJunctionHeightMap Create()
-    {
-        return new VMJunctionHeightMap(new HeightMap<JunctionMapPoint>());
-    }
-
-    /// <inheritdoc/>
     public override void AddDRow(int position) => encapsulatedObject.AddDRow(position);
 
-    /// <inheritdoc/>
     public override void AddSColumn(int position) => encapsulatedObject.AddSColumn(position);
 
-    /// <inheritdoc/>
     public override bool InsertDRow(double newValue) => encapsulatedObject.InsertDRow(newValue);
 
-    /// <inheritdoc/>
     public override bool InsertSColumn(double newValue) => encapsulatedObject.InsertSColumn(newValue);
 
-    /// <inheritdoc/>
     public override void RemoveDRow(int position) => encapsulatedObject.RemoveDRow(position);
 
-    /// <inheritdoc/>
     public override void RemoveSColumn(int position) => encapsulatedObject.RemoveSColumn(position);
 
-    /// <inheritdoc/>
     public override void ExportMATFile(string filepath) => encapsulatedObject.ExportMATFile(filepath);
 
-    /// <inheritdoc/>
     public override bool ReadMATFile(string filePath) => encapsulatedObject.ReadMATFile(filePath);
 
-    /// <inheritdoc/>
     public override Type GetType() => encapsulatedObject.GetType();
 
-    /// <inheritdoc/>
     public override void Dispose()
     {
-        if (encapsulatedObject != null)
-        {
-            encapsulatedObject.PropertyChanged -= EncapsulatedObject_PropertyChanged;
-        }
+      if (encapsulatedObject != null)
+      {
+        encapsulatedObject.PropertyChanged -= EncapsulatedObject_PropertyChanged;
+      }
 
-        base.Dispose();
+      base.Dispose();
     }
 
-    #endregion Public Methods
+    #endregion
 
     #region Protected Methods
 
@@ -171,20 +138,20 @@ public class VMJunctionHeightMap : VMJunctionTableMap
     /// <returns>The modified property descriptor.</returns>
     protected override PropertyDescriptor FilterModify(PropertyDescriptor originalPropertydescriptor)
     {
-        if (originalPropertydescriptor == null)
-        {
-            return originalPropertydescriptor;
-        }
+      if (originalPropertydescriptor == null)
+      {
+        return originalPropertydescriptor;
+      }
 
-        if (originalPropertydescriptor.Name.Equals("Table") ||
-            originalPropertydescriptor.Name.Equals("AbsoluteStartPoint") || originalPropertydescriptor.Name.Equals("RelativeStartPoint"))
-        {
-            AddAttributePropertyDescriptor descriptor = new AddAttributePropertyDescriptor(originalPropertydescriptor);
-            descriptor.AddAttribute(new LocalizedCategoryAttribute("XGrid_HeightMapCategory"));
-            return descriptor;
-        }
+      if (originalPropertydescriptor.Name.Equals("Table") ||
+        originalPropertydescriptor.Name.Equals("AbsoluteStartPoint") || originalPropertydescriptor.Name.Equals("RelativeStartPoint"))
+      {
+        AddAttributePropertyDescriptor descriptor = new AddAttributePropertyDescriptor(originalPropertydescriptor);
+        descriptor.AddAttribute(new LocalizedCategoryAttribute("XGrid_HeightMapCategory"));
+        return descriptor;
+      }
 
-        return base.FilterModify(originalPropertydescriptor);
+      return base.FilterModify(originalPropertydescriptor);
     }
 
     /// <summary>
@@ -194,22 +161,23 @@ public class VMJunctionHeightMap : VMJunctionTableMap
     /// <param name="propertyName">Name of the property.</param>
     protected override void ModifyContextMenuItems(CustomContextMenuItems items, string propertyName)
     {
-        if (propertyName?.Equals("Table") == true)
-        {
-            return;
-        }
+      if (propertyName?.Equals("Table") == true)
+      {
+        return;
+      }
 
-        base.ModifyContextMenuItems(items, propertyName);
+      base.ModifyContextMenuItems(items, propertyName);
     }
 
-    #endregion Protected Methods
+    #endregion
 
     #region Private Methods
 
     private void EncapsulatedObject_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
-        FirePropertyChangedEvent(e.PropertyName);
+      FirePropertyChangedEvent(e.PropertyName);
     }
 
-    #endregion Private Methods
+    #endregion
+  }
 }

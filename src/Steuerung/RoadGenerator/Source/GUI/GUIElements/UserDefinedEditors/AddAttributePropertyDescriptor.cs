@@ -3,110 +3,91 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 
-namespace torneTec.QuaraRia.RoadGenerator.GUI.XGrid;
-
-/// <summary>
-/// Wraps a <see cref="PropertyDescriptor"/> and adds attributes to it (e.g. another category or an appearance),
-/// everything else is passed to the wrapped descriptor.
-/// </summary>
-public class AddAttributePropertyDescriptor : PropertyDescriptor
+namespace torneTec.QuaraRia.RoadGenerator.GUI.XGrid
 {
-    #region Private Fields
-
-    private readonly PropertyDescriptor parent;
-
-    #endregion Private Fields
-
-    #region Constructor
-
     /// <summary>
-    /// Initializes a new instance of <see cref="AddAttributePropertyDescriptor"/>.
+    /// Wraps a <see cref="PropertyDescriptor"/> and adds attributes to it (e.g. another category or an appearance),
+    /// everything else is passed to the wrapped descriptor.
     /// </summary>
-    /// <param name="parent">The property descriptor to wrap.</param>
-    public AddAttributePropertyDescriptor(PropertyDescriptor parent)
-        : base(parent)
+    public class AddAttributePropertyDescriptor : PropertyDescriptor
     {
-        this.parent = parent;
-    }
+        #region Private Fields
 
-    #endregion Constructor
+        private readonly PropertyDescriptor parent;
 
-    #region Public Methods
+        #endregion
 
-    /// <summary>
-    /// Adds an attribute to the property. It replaces the attributes of the same kind the property carries
-    /// (an added <see cref="CategoryAttribute"/> replaces the category, for example).
-    /// </summary>
-    /// <param name="attribute">The attribute to add.</param>
-    public void AddAttribute(Attribute attribute)
-    {
-        if (attribute == null)
+        #region Constructor
+
+        /// <summary>
+        /// Initializes a new instance of <see cref="AddAttributePropertyDescriptor"/>.
+        /// </summary>
+        /// <param name="parent">The property descriptor to wrap.</param>
+        public AddAttributePropertyDescriptor(PropertyDescriptor parent)
+            : base(parent)
         {
-            return;
+            this.parent = parent;
         }
 
-        List<Attribute> attributes = AttributeArray.Where(item => !item.GetType().IsInstanceOfType(attribute) && !item.TypeId.Equals(attribute.TypeId)).ToList();
-        attributes.Add(attribute);
-        AttributeArray = attributes.ToArray();
+        #endregion
+
+        #region Public Methods
+
+        /// <summary>
+        /// Adds an attribute to the property. It replaces the attributes of the same kind the property carries
+        /// (an added <see cref="CategoryAttribute"/> replaces the category, for example).
+        /// </summary>
+        /// <param name="attribute">The attribute to add.</param>
+        public void AddAttribute(Attribute attribute)
+        {
+            List<Attribute> attributes = AttributeArray.Where(item => !item.GetType().IsInstanceOfType(attribute) && !item.TypeId.Equals(attribute.TypeId)).ToList();
+            attributes.Add(attribute);
+            AttributeArray = attributes.ToArray();
+        }
+
+        #endregion
+
+        #region PropertyDescriptor
+
+        /// <inheritdoc/>
+        public override Type ComponentType => parent.ComponentType;
+
+        /// <inheritdoc/>
+        public override bool IsReadOnly => parent.IsReadOnly;
+
+        /// <inheritdoc/>
+        public override Type PropertyType => parent.PropertyType;
+
+        /// <inheritdoc/>
+        public override bool CanResetValue(object component)
+        {
+            return parent.CanResetValue(component);
+        }
+
+        /// <inheritdoc/>
+        public override object GetValue(object component)
+        {
+            return parent.GetValue(component);
+        }
+
+        /// <inheritdoc/>
+        public override void ResetValue(object component)
+        {
+            parent.ResetValue(component);
+        }
+
+        /// <inheritdoc/>
+        public override void SetValue(object component, object value)
+        {
+            parent.SetValue(component, value);
+        }
+
+        /// <inheritdoc/>
+        public override bool ShouldSerializeValue(object component)
+        {
+            return parent.ShouldSerializeValue(component);
+        }
+
+        #endregion
     }
-
-    #endregion Public Methods
-
-    #region PropertyDescriptor
-
-    /// <inheritdoc/>
-    public override Type ComponentType => parent.ComponentType;
-
-    /// <inheritdoc/>
-    public override bool IsReadOnly => parent.IsReadOnly;
-
-    /// <inheritdoc/>
-    public override Type PropertyType => parent.PropertyType;
-
-    /// <inheritdoc/>
-    public override bool SupportsChangeEvents => parent.SupportsChangeEvents;
-
-    /// <inheritdoc/>
-    public override void AddValueChanged(object component, EventHandler handler)
-    {
-        parent.AddValueChanged(component, handler);
-    }
-
-    /// <inheritdoc/>
-    public override bool CanResetValue(object component)
-    {
-        return parent.CanResetValue(component);
-    }
-
-    /// <inheritdoc/>
-    public override object GetValue(object component)
-    {
-        return parent.GetValue(component);
-    }
-
-    /// <inheritdoc/>
-    public override void RemoveValueChanged(object component, EventHandler handler)
-    {
-        parent.RemoveValueChanged(component, handler);
-    }
-
-    /// <inheritdoc/>
-    public override void ResetValue(object component)
-    {
-        parent.ResetValue(component);
-    }
-
-    /// <inheritdoc/>
-    public override void SetValue(object component, object value)
-    {
-        parent.SetValue(component, value);
-    }
-
-    /// <inheritdoc/>
-    public override bool ShouldSerializeValue(object component)
-    {
-        return parent.ShouldSerializeValue(component);
-    }
-
-    #endregion PropertyDescriptor
 }
