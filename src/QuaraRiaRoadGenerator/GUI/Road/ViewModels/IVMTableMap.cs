@@ -6,5 +6,22 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI
   /// </summary>
   public interface IVMTableMap
   {
+    void AddDRow(int position);
+
+    void AddSColumn(int position);
+
+    void ExportMATFile(string filepath);
+
+    bool ReadMATFile(string filePath);
+
+    bool InsertSColumn(double newValue);
+
+    bool InsertDRow(double newValue);
+
+    void RemoveDRow(int position);
+
+    void RemoveSColumn(int position);
+
+    int TableSize { get; }
   }
 }
