@@ -52,7 +52,7 @@ internal static class Program
         var tools = new ToolStrip();
         tools.Items.Add("Insert road", null, (s, e) => Run(() => manager.InsertRoad(new System.Windows.Point(20 * manager.RoadNetwork.RoadHandler.Count, 0))));
         tools.Items.Add("Insert junction", null, (s, e) => Run(() => manager.InsertJunction("3")));
-        tools.Items.Add("Delete", null, (s, e) => Run(() => { if (manager.CanExecuteCutOrDelete()) manager.ExecuteDelete(); }));
+        tools.Items.Add("Delete", null, (s, e) => Run(() => { if (manager.CanExecuteCutOrDelete()) { manager.ExecuteDelete(); manager.SelectedRoadsOrJunctions.Clear(); } }));
         tools.Items.Add("Open", null, (s, e) => Run(() =>
         {
             switch (manager.SelectedRoadsOrJunctions.FirstOrDefault())
