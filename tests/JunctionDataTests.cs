@@ -20,6 +20,7 @@ public class JunctionDataTests : Host
         Assert.True(lane.AddSuccessorLaneLink(-1, false, next, AllowedManeuverType.Straight));
         // what VMLaneLink.AllowedManeuver hands the grid for the link
         var maneuver = new VMAllowedManeuver(lane.ReadOnlySuccessorLaneLinks.Single());
+        Assert.Equal("Straight", TypeDescriptor.GetConverter(maneuver).ConvertToString(maneuver));
         var editor = (UITypeEditor)TypeDescriptor.GetEditor(maneuver, typeof(UITypeEditor));
         Assert.Equal(UITypeEditorEditStyle.DropDown, editor.GetEditStyle(null));
         var grid = new FakeGridEntry(null, null)

@@ -94,14 +94,17 @@ public class NetworkJobsTests : Host
     {
         var road = Road(0);
         var data = Data.Roads[0];
-        data.CreateNewAliasVariable("Name", "Road name", "");
-        RoadNetworkShowPropertyReferenceEventArgs shown = null;
-        Manager.ShowPropertyReference += (s, e) => shown = e;
+        var shown = new List<RoadNetworkShowPropertyReferenceEventArgs>();
+        Manager.ShowPropertyReference += (s, e) => shown.Add(e);
 
-        ((Data.RoadDataPropertyReference)data.ReadOnlyPropertyReferenceList.Single()).Show();
+        foreach (var owner in new Data.PropertyReferenceContainer[] { data, (Data.PositionMarker)data.CreatePositionMarker(), data.Segments[0] })
+        {
+            owner.CreateNewAliasVariable("Name", "name", "");
+            ((Data.RoadDataPropertyReference)owner.ReadOnlyPropertyReferenceList.Single()).Show();
+        }
 
-        Assert.Same(road, shown.ViewModel);
-        Assert.Same(road, shown.Owner);
+        Assert.Equal(new object[] { road, road.PositionMarkers[0], road.SegmentHandler.Segments[0] }, shown.Select(e => e.ViewModel));
+        Assert.All(shown, e => Assert.Same(road, e.Owner));
     }
 
     [Fact]
@@ -187,6 +190,8 @@ public class NetworkJobsTests : Host
         Assert.Equal(2, Network.RoadHandler.Count);
         Assert.Equal(40, Data.Roads[0].Length, 3);
         Assert.Same(End(road), Start(Network.RoadHandler[1]).CounterPart);
+        Network.SeperateRoadAt(road, new VMSplineVector(new Data.SplineVector(40, 0, 0)), 1);
+        Assert.Equal(2, Network.RoadHandler.Count);
     }
 
     [Fact]

@@ -93,7 +93,7 @@ public class RoadRulesTests : RoadHost
     [Theory]
     [InlineData(RoadSelectionTypes.Surface, RoadSelectionTypes.Surface)]
     [InlineData(RoadSelectionTypes.ScenerySection, RoadSelectionTypes.ScenerySection)]
-    [InlineData(RoadSelectionTypes.HeightPoint, RoadSelectionTypes.Segment)]
+    [InlineData(RoadSelectionTypes.Lane, RoadSelectionTypes.Segment)]
     public void OnlyRangeSelectionsBecomeThePreviousRangeType(RoadSelectionTypes selected, RoadSelectionTypes previous)
     {
         view.SelectedType = selected;
@@ -187,6 +187,7 @@ public class RoadRulesTests : RoadHost
         road.LaneSectionHandler.LaneSections[1].CopyFrom(copy);
         Assert.Single(road.LaneSectionHandler.LaneSections[1].Lanes);
         Assert.True(road.LaneSectionHandler.RemoveAt(1));
+        Assert.False(road.LaneSectionHandler.RemoveAt(0));
         Assert.Single(road.LaneSectionHandler.LaneSections);
     }
 

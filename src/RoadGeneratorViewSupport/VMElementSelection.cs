@@ -16,17 +16,17 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
         /// </summary>
         LaneSection,
         /// <summary>
-        /// A lane is selected.
+        /// A surface is selected.
         /// </summary>
-        Lane,
+        Surface,
         /// <summary>
         /// A scenery section is selected.
         /// </summary>
         ScenerySection,
         /// <summary>
-        /// A surface is selected.
+        /// A lane is selected.
         /// </summary>
-        Surface,
+        Lane,
         /// <summary>
         /// A height point is selected.
         /// </summary>

@@ -12,7 +12,7 @@ public static class EnumUtil
     /// <summary>The value's [Description] text, or its name when it has none.</summary>
     public static string GetEnumDisplayValue(this Enum value)
     {
-        string name = value.ToString();
+        string name = Enum.GetName(value.GetType(), value) ?? value.ToString();
         FieldInfo field = value.GetType().GetField(name);
         return field?.GetCustomAttribute<DescriptionAttribute>()?.Description ?? name;
     }

@@ -136,10 +136,10 @@ public class AppendableItemHandler<T> : INotifyCollectionChanged, INotifyPropert
 
     public bool Add(T item) => Insert(items.Count, item);
 
-    /// <summary>Removes the item at the index; returns it, or null if there is none.</summary>
+    /// <summary>Removes the item at the index; returns it, or null if there is none (a road keeps its last lane section).</summary>
     public T Remove(int index)
     {
-        if (index < 0 || index >= items.Count) return null;
+        if (index < 0 || index >= items.Count || (items.Count == 1 && items[0] is LaneSection)) return null;
         var item = items[index];
         items.RemoveAt(index);
         item.PropertyChanged -= Item_PropertyChanged;

@@ -23,7 +23,7 @@ public class Junction : RoadNetworkElement, IMapPlacement
     [DataMember] private V2XTrafficLightController trafficLightController;
     private ReadOnlyObservableCollectionWithPublicEvents<IJunctionConnectionPointExtended> readOnlyConnectionPoints;
     private List<List<ISplineVector>> invalidPath = new();
-    private bool updating;
+    private bool updating, adapting;
 
     /// <summary>A junction with three arms (east, north, west) around (0, 0).</summary>
     public Junction() : this(3) { }
@@ -187,9 +187,13 @@ public class Junction : RoadNetworkElement, IMapPlacement
         RaiseAllOperationsFinished();
     }
 
+    /// <summary>Adapts the arms if automatic adaption is on and a connection is invalid (not again while adapting).</summary>
     public void AutomaticallyAdaptJunctionIfNecessary()
     {
-        if (automaticAdaption && Arms.Any(c => c.IsConnected && !c.IsValid)) ExplicitAdaptJunctionProperties();
+        if (adapting || !automaticAdaption || !Arms.Any(c => c.IsConnected && !c.IsValid)) return;
+        adapting = true;
+        try { ExplicitAdaptJunctionProperties(); }
+        finally { adapting = false; }
     }
 
     // --- shape check

@@ -131,8 +131,15 @@ public class JunctionConnectionPoint : ConnectionPoint, IJunctionConnectionPoint
         set { if (value == base.BorderType) return; base.BorderType = value; Junction?.UpdateBorders(); }
     }
 
+    /// <summary>An arm whose connection became invalid follows the road if the junction adapts automatically.</summary>
+    protected override void OnPropertyChanged(string propertyName = null)
+    {
+        base.OnPropertyChanged(propertyName);
+        if (propertyName == nameof(Violation) && !IsValid) Junction?.AutomaticallyAdaptJunctionIfNecessary();
+    }
+
     /// <summary>Moves the arm onto the connected road end and takes its height, slopes and lanes (number, widths, directions) over.</summary>
-    public new bool AdaptFromCounterpart()
+    public override bool AdaptFromCounterpart()
     {
         if (CounterPart is not ConnectionPoint other) return false;
         var q = other.AbsolutePosition;

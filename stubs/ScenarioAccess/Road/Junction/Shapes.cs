@@ -220,6 +220,7 @@ public abstract class ShapeObject : PropertyReferenceContainer
 {
     public abstract ShapeObjectTypes Type { get; }
     public Shape Owner { get; internal set; }
+    protected override PropertyReferenceContainer Container => Owner;
     internal virtual void CourseChanged() { }
 }
 

@@ -63,7 +63,11 @@ public abstract class PropertyReferenceContainer : Element, IPropertyReferenceCo
         callerList ??= new List<IPropertyReferenceContainer>();
         if ((reference as RoadDataPropertyReference)?.Owner != this) callerList.Add(this);
         ShowPropertyReferenceEvent?.Invoke(reference, ref callerList);
+        Container?.RaiseShowPropertyReference(reference, callerList);
     }
+
+    /// <summary>The container this object lives in (a segment's road, a lane's section), which passes its requests on.</summary>
+    protected virtual PropertyReferenceContainer Container => (this as OwnedElement)?.Owner as PropertyReferenceContainer;
 
     /// <summary>Passes the show requests of a contained object on to this container's listeners.</summary>
     protected void ForwardShowPropertyReference(PropertyReferenceContainer child, bool attach)

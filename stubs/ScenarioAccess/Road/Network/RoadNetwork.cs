@@ -106,7 +106,7 @@ public class RoadNetwork : DetailedElement
         if (road == null || location == null || !roads.Contains(road)) return;
         double s = road.CalculateLengthOnReferenceLine(location, zoomLevel);
         double length = road.Length, half = Math.Max(0, offset) / 2;
-        if (s - half <= 0 || s + half >= length) return;
+        if (s - half <= ConnectionPoint.Tolerance || s + half >= length - ConnectionPoint.Tolerance) return;
 
         var serializer = FactoryManager.Instance.GetFactory<IXmlDataContractSerializerFactory>().Create();
         var second = serializer.Deserialize<Road>(serializer.Serialize(road));

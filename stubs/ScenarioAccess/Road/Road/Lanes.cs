@@ -63,6 +63,7 @@ public abstract class BasicLane : PropertyReferenceContainer, IBasicLane
     private ReadOnlyObservableCollectionWithPublicEvents<ILaneLink> roSuccessors, roPredecessors;
 
     public ILaneSection Owner { get; internal set; }
+    protected override PropertyReferenceContainer Container => Owner as LaneSection;
     public double Width { get => width; set => SetProperty(ref width, value); }
     public DrivingDirectionTypes DrivingDirection { get => drivingDirection; set => SetProperty(ref drivingDirection, value); }
     public bool IsDrivable { get => isDrivable; set => SetProperty(ref isDrivable, value); }

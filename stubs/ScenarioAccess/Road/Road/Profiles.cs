@@ -26,11 +26,12 @@ public abstract class SPoint : PropertyReferenceContainer
         set { if (Handler == null) SetProperty(ref s, value); else Handler.ChangeKey(s, value); }
     }
     internal void SetS(double value) => SetProperty(ref s, value, nameof(S));
+    protected override PropertyReferenceContainer Container => Handler?.Owner;
     /// <summary>The profile value (height or slope angle).</summary>
     internal abstract double Value { get; set; }
 }
 
-internal interface ISHandler { bool ChangeKey(double oldKey, double newKey); }
+internal interface ISHandler { bool ChangeKey(double oldKey, double newKey); PropertyReferenceContainer Owner { get; } }
 
 /// <summary>Profile points sorted by s; raises CollectionChanged (Add, Remove, Move).</summary>
 [DataContract]
@@ -40,6 +41,8 @@ public abstract class SHandler<T> : IEnumerable<T>, INotifyCollectionChanged, IS
 
     [field: NonSerialized] public event NotifyCollectionChangedEventHandler CollectionChanged;
 
+    /// <summary>The road of the profile (not serialized; the road sets it again).</summary>
+    public PropertyReferenceContainer Owner { get; internal set; }
     public int Count => Items.Count;
     public T GetItemByIndex(int index) => index >= 0 && index < Items.Count ? Items[index] : null;
 

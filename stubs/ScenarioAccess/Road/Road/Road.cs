@@ -305,6 +305,7 @@ public class Road : RoadNetworkElement
     private void Wire()
     {
         segments.Owner = laneSections.Owner = environmentSections.Owner = this;
+        heights.Owner = lateralSlopes.Owner = this;
         start = new RoadStartParameter(this);
         segments.StartParameter.PropertyChanged += (s, e) => Update();
         segments.CollectionChanged += Segments_CollectionChanged;
