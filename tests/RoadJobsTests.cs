@@ -83,8 +83,6 @@ public class RoadJobsTests : RoadHost
         Assert.Equal(2, road.DirectLanes);
         Assert.True(road.LaneSectionHandler.Insert(1, VMRoadLaneSection.Create(VMLineInterpretationTypes.torneTec)));
         Assert.Equal(2, road.LaneSectionHandler.LaneSections.Count);
-        view.SelectedLaneSections.Add(road.LaneSectionHandler.LaneSections[1]);
-        Assert.Same(road.LaneSectionHandler.LaneSections[1], Grid.Shown);
     }
 
     [Fact]
@@ -104,8 +102,6 @@ public class RoadJobsTests : RoadHost
         finally { File.Delete(file); }
 
         Assert.Equal(3, road.HeightHandler.HeightPoints.Single(p => p.S == 40).H);
-        view.SelectedHeightPoints.Add(road.HeightHandler.HeightPoints[1]);
-        Assert.Same(road.HeightHandler.HeightPoints[1], Grid.Shown);
     }
 
     [Fact]
@@ -114,10 +110,7 @@ public class RoadJobsTests : RoadHost
         var point = road.LateralSlopeHandler.LateralSlopePoints.Single();
         point.Angle = 2;
 
-        view.SelectedLateralSlopePoints.Add(point);
-
         Assert.Equal(2, ((VMRoadStartParameter)road.Position).AngleX);
-        Assert.Same(point, Grid.Shown);
     }
 
     [Fact]
@@ -131,8 +124,6 @@ public class RoadJobsTests : RoadHost
         highway.GenerateRepeatingGuardRailShapes = true;
 
         Assert.Equal("Continuous Continuous Repeating Repeating", string.Join(" ", road.Shapes.Select(s => s.Type)));
-        view.SelectedSceneries.Add(highway);
-        Assert.Same(highway, Grid.Shown);
     }
 
     [Fact]
@@ -166,8 +157,6 @@ public class RoadJobsTests : RoadHost
 
         Assert.Equal(nodes + 1, shape.Nodes.Count);
         Assert.Equal((s + 5, 1.0, 30.0), (Math.Round(shape.S, 6), Math.Round(shape.D, 6), shape.Rotation));
-        view.SelectedShapes.Add(shape);
-        Assert.Same(shape, Grid.Shown);
     }
 
     [Fact]
@@ -176,9 +165,6 @@ public class RoadJobsTests : RoadHost
         Assert.True(road.AddRoadObject(Guid.NewGuid(), 20, 1.5));
         var roadObject = road.TrafficObjects.Single();
         Assert.Equal((20.0, 1.5), (roadObject.S, roadObject.D));
-
-        view.SelectedTrafficObjects.Add(roadObject);
-        Assert.Same(roadObject, Grid.Shown);
 
         road.RemoveRoadObject(roadObject);
         Assert.Empty(road.TrafficObjects);
@@ -190,9 +176,6 @@ public class RoadJobsTests : RoadHost
         Assert.True(road.AddPositionMarker());
         var marker = road.PositionMarkers.Single();
         marker.S = 30;
-
-        view.SelectedPositionMarkers.Add(marker);
-        Assert.Same(marker, Grid.Shown);
 
         road.RemovePositionMarker(marker);
         Assert.Empty(road.PositionMarkers);

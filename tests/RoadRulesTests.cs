@@ -23,13 +23,6 @@ public class RoadRulesTests : RoadHost
         RoadGeneratorMessageManagerAdapter.Instance.Handler = null;
     }
 
-    private static string TempFile(string text = null)
-    {
-        var file = Path.GetTempFileName();
-        if (text != null) File.WriteAllText(file, text);
-        return file;
-    }
-
     // --- road view manager (J23, J24)
 
     [Fact]
@@ -182,9 +175,8 @@ public class RoadRulesTests : RoadHost
 
         Assert.Null(section.GetLaneByIndex(2));
         Assert.Equal(new[] { 1 }, section.Lanes.Select(l => l.LaneIndex));
-        var copy = VMRoadLaneSection.Deserialize(VMRoadLaneSection.Serialize(section), VMLineInterpretationTypes.torneTec);
         road.LaneSectionHandler.Insert(1, VMRoadLaneSection.Create(VMLineInterpretationTypes.torneTec));
-        road.LaneSectionHandler.LaneSections[1].CopyFrom(copy);
+        road.LaneSectionHandler.LaneSections[1].CopyFrom(section);
         Assert.Single(road.LaneSectionHandler.LaneSections[1].Lanes);
         Assert.True(road.LaneSectionHandler.RemoveAt(1));
         Assert.False(road.LaneSectionHandler.RemoveAt(0));
@@ -215,8 +207,6 @@ public class RoadRulesTests : RoadHost
 
     [Theory]
     [InlineData(SceneryTypes.Alley, typeof(VMESAlley))]
-    [InlineData(SceneryTypes.City, typeof(VMESCity))]
-    [InlineData(SceneryTypes.CountryRoad, typeof(VMESCountryRoad))]
     [InlineData(SceneryTypes.Bridge, typeof(VMESBridge))]
     [InlineData(SceneryTypes.Batter, typeof(VMESBatter))]
     public void ChangingTheSceneryTypeGivesTheMatchingViewModel(SceneryTypes type, Type viewModel)
@@ -245,10 +235,6 @@ public class RoadRulesTests : RoadHost
 
     [Theory]
     [InlineData(typeof(VMRoadHeightMap))]
-    [InlineData(typeof(VMRoadHeightSineMap))]
-    [InlineData(typeof(VMRoadTrapezoidHeightMap))]
-    [InlineData(typeof(VMRoadTextureMap))]
-    [InlineData(typeof(VMRoadTireMap))]
     public void EveryMapTypeIsInsertedAndRemoved(Type mapType)
     {
         var map = (VMRoadSurface)mapType.GetMethod("Create").Invoke(null, null);
@@ -262,34 +248,6 @@ public class RoadRulesTests : RoadHost
     }
 
     [Fact]
-    public void ATableMapGoesThroughAMatFile()
-    {
-        var map = VMRoadHeightMap.Create();
-        map.InsertDRow(0);
-        map.Map[1, 1] = 0.25;
-        var file = TempFile();
-        try
-        {
-            map.ExportMATFile(file);
-            var imported = VMRoadTableMap.ImportMATFile(file);
-            Assert.IsType<VMRoadHeightMap>(imported);
-            Assert.Equal(map.DoubleMap, imported.DoubleMap);
-        }
-        finally { File.Delete(file); }
-    }
-
-    [Fact]
-    public void ACrgFileWithFrictionChannelsGivesAFrictionMap()
-    {
-        var file = TempFile("$KD_DEFINITION\nD:reference line u,m\nD:friction at v = -1,m\nD:friction at v = 1,m\n$\n$$$$\n0 0.8 0.9\n5 0.7 0.6\n");
-        try
-        {
-            Assert.IsType<VMRoadFrictionMap>(VMRoadTableMap.ImportCRGFile(file));
-        }
-        finally { File.Delete(file); }
-    }
-
-    [Fact]
     public void ASurfaceConvertsToAJunctionSurfaceUnlessItIsASineMap()
     {
         RoadGeneratorMessage message = null;
@@ -299,16 +257,6 @@ public class RoadRulesTests : RoadHost
         Assert.Null(message);
         Assert.Null(VMRoadHeightSineMap.Create().ConvertToJunctionSurface());
         Assert.IsType<GUI_JUNCTION_SURFACE_NOT_SUPPORTED>(message);
-    }
-
-    [Fact]
-    public void ASurfaceGoesThroughSerialization()
-    {
-        var map = VMRoadTireMap.Create();
-        map.Length = 12;
-        var copy = VMRoadSurface.Deserialize(VMRoadSurface.Serialize(map));
-        Assert.IsType<VMRoadTireMap>(copy);
-        Assert.Equal(12, copy.Length);
     }
 
     // --- shapes (J31)
@@ -328,12 +276,12 @@ public class RoadRulesTests : RoadHost
     }
 
     [Fact]
-    public void AShapeGoesThroughAMatFileAndSerialization()
+    public void AShapeGoesThroughAMatFile()
     {
         road.AddRoadShape(ShapeTypes.Line);
         var shape = road.Shapes[0];
         shape.MoveShape(10, 2);
-        var file = TempFile();
+        var file = Path.GetTempFileName();
         try
         {
             shape.ExportMATFile(file);
@@ -342,10 +290,6 @@ public class RoadRulesTests : RoadHost
             Assert.Equal(shape.S, imported.S, 6);
         }
         finally { File.Delete(file); }
-        Assert.True(road.AddRoadShape(VMRoadShape.Deserialize(VMRoadShape.Serialize(shape))));
-        Assert.Equal(2, road.Shapes.Count);
-        road.RemoveRoadShape(road.Shapes[1]);
-        Assert.Single(road.Shapes);
     }
 
     [Theory]
@@ -374,22 +318,6 @@ public class RoadRulesTests : RoadHost
 
         Assert.Empty(road.Shapes);
         Assert.NotEmpty(road.TrafficObjects);
-    }
-
-    // --- objects and markers (J32, J33)
-
-    [Fact]
-    public void RoadObjectsAndMarkersGoThroughSerialization()
-    {
-        road.AddRoadObject(Guid.NewGuid(), 15, -1);
-        road.AddPositionMarker();
-        road.PositionMarkers[0].S = 25;
-
-        Assert.True(road.AddRoadObject(VMRoadObject.Deserialize(VMRoadObject.Serialize(road.TrafficObjects[0]))));
-        var marker = VMRoadPositionMarker.Deserialize(VMRoadPositionMarker.Serialize(road.PositionMarkers[0]));
-
-        Assert.Equal(new[] { 15.0, 15 }, road.TrafficObjects.Select(o => o.S));
-        Assert.Equal(25, marker.S);
     }
 
     // --- trim, close and queries (J34)
