@@ -86,6 +86,19 @@ public abstract class PlaceableItem : OwnedElement
     [DataMember] private double y;
     public virtual double X { get => x; set => SetProperty(ref x, value); }
     public virtual double Y { get => y; set => SetProperty(ref y, value); }
+
+    // JunctionObject, JunctionPositionMarker: X/Y absolute, kept as (rx, ry) relative to the junction reference point
+    protected (double X, double Y) Absolute(double rx, double ry) => (Owner as Junction)?.ToAbsolute(rx, ry) ?? (rx, ry);
+
+    protected void SetAbsolute(double x, double y, ref double rx, ref double ry)
+    {
+        (x, y) = (Owner as Junction)?.ToRelative(x, y) ?? (x, y);
+        SetProperty(ref rx, x, "RelativeX");
+        SetProperty(ref ry, y, "RelativeY");
+        ReferenceMoved();
+    }
+
+    internal virtual void ReferenceMoved() { OnPropertyChanged(nameof(X)); OnPropertyChanged(nameof(Y)); }
 }
 
 /// <summary>An item of a chain (segments, lane sections): its index and start S follow from the items before it.</summary>

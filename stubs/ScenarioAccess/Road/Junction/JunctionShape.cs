@@ -173,21 +173,11 @@ public class JunctionObject : EnvironmentObject
     public double RelativeY { get => relativeY; set { if (SetProperty(ref relativeY, value)) ReferenceMoved(); } }
     public double RelativeZ { get => relativeZ; set { if (SetProperty(ref relativeZ, value)) OnPropertyChanged(nameof(Z)); } }
 
-    public override double X { get => Absolute.X; set => SetAbsolute(value, Y); }
-    public override double Y { get => Absolute.Y; set => SetAbsolute(X, value); }
+    public override double X { get => Absolute(relativeX, relativeY).X; set => SetAbsolute(value, Y, ref relativeX, ref relativeY); }
+    public override double Y { get => Absolute(relativeX, relativeY).Y; set => SetAbsolute(X, value, ref relativeX, ref relativeY); }
     public override double Z { get => relativeZ + (Junction?.ReferencePoint.Z ?? 0); set => RelativeZ = value - (Junction?.ReferencePoint.Z ?? 0); }
 
-    private (double X, double Y) Absolute => Junction?.ToAbsolute(relativeX, relativeY) ?? (relativeX, relativeY);
-
-    private void SetAbsolute(double x, double y)
-    {
-        var (rx, ry) = Junction?.ToRelative(x, y) ?? (x, y);
-        SetProperty(ref relativeX, rx, nameof(RelativeX));
-        SetProperty(ref relativeY, ry, nameof(RelativeY));
-        ReferenceMoved();
-    }
-
-    internal void ReferenceMoved() { OnPropertyChanged(nameof(X)); OnPropertyChanged(nameof(Y)); OnPropertyChanged(nameof(Z)); }
+    internal override void ReferenceMoved() { base.ReferenceMoved(); OnPropertyChanged(nameof(Z)); }
 }
 
 /// <summary>A position marker in a junction; Absolute X/Y and X/Y relative to the junction reference point.</summary>
@@ -202,22 +192,8 @@ public class JunctionPositionMarker : PositionMarker
     public double AbsoluteX { get => X; set => X = value; }
     public double AbsoluteY { get => Y; set => Y = value; }
 
-    public override double X { get => Absolute.X; set => SetAbsolute(value, Y); }
-    public override double Y { get => Absolute.Y; set => SetAbsolute(X, value); }
+    public override double X { get => Absolute(relativeX, relativeY).X; set => SetAbsolute(value, Y, ref relativeX, ref relativeY); }
+    public override double Y { get => Absolute(relativeX, relativeY).Y; set => SetAbsolute(X, value, ref relativeX, ref relativeY); }
 
-    private (double X, double Y) Absolute => Junction?.ToAbsolute(relativeX, relativeY) ?? (relativeX, relativeY);
-
-    private void SetAbsolute(double x, double y)
-    {
-        var (rx, ry) = Junction?.ToRelative(x, y) ?? (x, y);
-        SetProperty(ref relativeX, rx, nameof(RelativeX));
-        SetProperty(ref relativeY, ry, nameof(RelativeY));
-        ReferenceMoved();
-    }
-
-    internal void ReferenceMoved()
-    {
-        OnPropertyChanged(nameof(X)); OnPropertyChanged(nameof(Y));
-        OnPropertyChanged(nameof(AbsoluteX)); OnPropertyChanged(nameof(AbsoluteY));
-    }
+    internal override void ReferenceMoved() { base.ReferenceMoved(); OnPropertyChanged(nameof(AbsoluteX)); OnPropertyChanged(nameof(AbsoluteY)); }
 }
