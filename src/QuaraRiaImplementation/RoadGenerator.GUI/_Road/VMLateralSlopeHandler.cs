@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
@@ -17,7 +16,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
       /// <summary>
       /// The encapsulated lateral slopes of the road.
       /// </summary>
-      private readonly IEnumerable<LateralSlope> encapsulatedObject;
+      private readonly LateralSlopeHandler encapsulatedObject;
 
       #endregion // Fields
 
@@ -27,23 +26,17 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
       /// Initializes a new instance of the <see cref="VMLateralSlopeHandler"/> class.
       /// </summary>
       /// <param name="lateralSlopes">The lateral slopes of the road to be wrapped.</param>
-      public VMLateralSlopeHandler(IEnumerable<LateralSlope> lateralSlopes)
+      public VMLateralSlopeHandler(LateralSlopeHandler lateralSlopes)
       {
          this.encapsulatedObject = lateralSlopes;
          this.LateralSlopePoints = new ObservableCollection<VMLateralSlopePoint>();
 
-         if (lateralSlopes != null)
+         foreach (LateralSlope lateralSlope in lateralSlopes)
          {
-            foreach (LateralSlope lateralSlope in lateralSlopes)
-            {
-               this.LateralSlopePoints.Add(new VMLateralSlopePoint(lateralSlope));
-            }
+            this.LateralSlopePoints.Add(new VMLateralSlopePoint(lateralSlope));
          }
 
-         if (this.encapsulatedObject is INotifyCollectionChanged collection)
-         {
-            collection.CollectionChanged += this.EncapsulatedObject_CollectionChanged;
-         }
+         this.encapsulatedObject.CollectionChanged += this.EncapsulatedObject_CollectionChanged;
       }
 
       #endregion // Constructors
@@ -84,10 +77,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
       /// <inheritdoc/>
       public override void Dispose()
       {
-         if (this.encapsulatedObject is INotifyCollectionChanged collection)
-         {
-            collection.CollectionChanged -= this.EncapsulatedObject_CollectionChanged;
-         }
+         this.encapsulatedObject.CollectionChanged -= this.EncapsulatedObject_CollectionChanged;
 
          foreach (VMLateralSlopePoint point in this.LateralSlopePoints)
          {
