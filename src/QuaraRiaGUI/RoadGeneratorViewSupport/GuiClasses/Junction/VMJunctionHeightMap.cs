@@ -38,84 +38,144 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Junction
 
     #region Properties
 
-    public override double[,] DoubleMap => encapsulatedObject.DoubleMap;
+    public override double[,] DoubleMap
+    {
+      get { return encapsulatedObject.DoubleMap; }
+    }
 
-    public override double[] DoubleVectorD => encapsulatedObject.DoubleVectorD;
+    public override double[] DoubleVectorD
+    {
+      get { return encapsulatedObject.DoubleVectorD; }
+    }
 
-    public override double[] DoubleVectorS => encapsulatedObject.DoubleVectorS;
+    public override double[] DoubleVectorS
+    {
+      get { return encapsulatedObject.DoubleVectorS; }
+    }
 
-    public override int TableSize => encapsulatedObject.TableSize;
+    public override int TableSize
+    {
+      get { return encapsulatedObject.TableSize; }
+    }
 
     /// <summary>
     /// Gets the encapsulated object.
     /// </summary>
-    internal override Map<JunctionMapPoint> EncapsulatedObject => encapsulatedObject;
+    internal override Map<JunctionMapPoint> EncapsulatedObject
+    {
+      get { return encapsulatedObject; }
+    }
 
-    public override string Group => Resources.Label_SurfaceGroup_Height;
+    public override string Group
+    {
+      get { return Resources.Label_SurfaceGroup_Height; }
+    }
 
     [LocalizedCategory("XGrid_HeightMapCategory")]
     [HelpID(528482538)]
     public override double Length
     {
-      get => encapsulatedObject.Length;
-      set => encapsulatedObject.Length = value;
+      get { return encapsulatedObject.Length; }
+      set { encapsulatedObject.Length = value; }
     }
 
-    public override ITable Map => encapsulatedObject.Map;
+    public override ITable Map
+    {
+      get { return encapsulatedObject.Map; }
+    }
 
-    public override string MapType => Resources.Surface_Type_HeightMap;
+    public override string MapType
+    {
+      get { return Resources.Surface_Type_HeightMap; }
+    }
 
     [LocalizedCategory("XGrid_HeightMapCategory")]
     [HelpID(503316487)]
     public override string Name
     {
-      get => encapsulatedObject.Name;
-      set => encapsulatedObject.Name = value;
+      get { return encapsulatedObject.Name; }
+      set { encapsulatedObject.Name = value; }
     }
 
     public override bool Table
     {
-      get => encapsulatedObject.Table;
-      set => encapsulatedObject.Table = value;
+      get { return encapsulatedObject.Table; }
+      set { encapsulatedObject.Table = value; }
     }
 
     [LocalizedCategory("XGrid_HeightMapCategory")]
     [HelpID(528482539)]
-    public override MapTypes Type => MapTypes.Height;
+    public override MapTypes Type
+    {
+      get { return MapTypes.Height; }
+    }
 
-    public override ITable VectorD => encapsulatedObject.VectorD;
+    public override ITable VectorD
+    {
+      get { return encapsulatedObject.VectorD; }
+    }
 
-    public override ITable VectorS => encapsulatedObject.VectorS;
+    public override ITable VectorS
+    {
+      get { return encapsulatedObject.VectorS; }
+    }
 
     [LocalizedCategory("XGrid_HeightMapCategory")]
     [HelpID(528482540)]
     public override double Width
     {
-      get => encapsulatedObject.Width;
-      set => encapsulatedObject.Width = value;
+      get { return encapsulatedObject.Width; }
+      set { encapsulatedObject.Width = value; }
     }
 
     #endregion
 
     #region Public Methods
 
-    public override void AddDRow(int position) => encapsulatedObject.AddDRow(position);
+    public override void AddDRow(int position)
+    {
+      encapsulatedObject.AddDRow(position);
+    }
 
-    public override void AddSColumn(int position) => encapsulatedObject.AddSColumn(position);
+    public override void AddSColumn(int position)
+    {
+      encapsulatedObject.AddSColumn(position);
+    }
 
-    public override bool InsertDRow(double newValue) => encapsulatedObject.InsertDRow(newValue);
+    public override bool InsertDRow(double newValue)
+    {
+      return encapsulatedObject.InsertDRow(newValue);
+    }
 
-    public override bool InsertSColumn(double newValue) => encapsulatedObject.InsertSColumn(newValue);
+    public override bool InsertSColumn(double newValue)
+    {
+      return encapsulatedObject.InsertSColumn(newValue);
+    }
 
-    public override void RemoveDRow(int position) => encapsulatedObject.RemoveDRow(position);
+    public override void RemoveDRow(int position)
+    {
+      encapsulatedObject.RemoveDRow(position);
+    }
 
-    public override void RemoveSColumn(int position) => encapsulatedObject.RemoveSColumn(position);
+    public override void RemoveSColumn(int position)
+    {
+      encapsulatedObject.RemoveSColumn(position);
+    }
 
-    public override void ExportMATFile(string filepath) => encapsulatedObject.ExportMATFile(filepath);
+    public override void ExportMATFile(string filepath)
+    {
+      encapsulatedObject.ExportMATFile(filepath);
+    }
 
-    public override bool ReadMATFile(string filePath) => encapsulatedObject.ReadMATFile(filePath);
+    public override bool ReadMATFile(string filePath)
+    {
+      return encapsulatedObject.ReadMATFile(filePath);
+    }
 
-    public override Type GetType() => encapsulatedObject.GetType();
+    public override Type GetType()
+    {
+      return encapsulatedObject.GetType();
+    }
 
     public override void Dispose()
     {
