@@ -12,9 +12,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.XGrid
     public class AddAttributePropertyDescriptor : PropertyDescriptor
     {
         #region Private Fields
-
         private readonly PropertyDescriptor parent;
-
         #endregion
 
         #region Constructor
@@ -47,16 +45,25 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.XGrid
 
         #endregion
 
-        #region PropertyDescriptor
+        #region Abstract functions
 
         /// <inheritdoc/>
-        public override Type ComponentType => parent.ComponentType;
+        public override Type ComponentType
+        {
+            get { return parent.ComponentType; }
+        }
 
         /// <inheritdoc/>
-        public override bool IsReadOnly => parent.IsReadOnly;
+        public override bool IsReadOnly
+        {
+            get { return parent.IsReadOnly; }
+        }
 
         /// <inheritdoc/>
-        public override Type PropertyType => parent.PropertyType;
+        public override Type PropertyType
+        {
+            get { return parent.PropertyType; }
+        }
 
         /// <inheritdoc/>
         public override bool CanResetValue(object component)
