@@ -33,7 +33,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.XGrid
         /// <returns>The edited object; the maneuvers are changed on it directly.</returns>
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
-            IWindowsFormsEditorService wfes = provider?.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
+            IWindowsFormsEditorService wfes = provider.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
             if (wfes != null && value is VMAllowedManeuver allowedManeuver)
             {
                 using (var control = new AllowedManeuverTypeUC(allowedManeuver))
