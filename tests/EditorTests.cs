@@ -123,7 +123,7 @@ public class EditorTests : Host
         var entry = FakeGridEntry.Edit(slope, "ShowInformation", null);
 
         Assert.NotNull(slope.ShowInformation.Image);
-        Assert.Same(slope.ShowInformation.Image, ((ImageViewer)entry.Shown).PictureBox.Image);
+        Assert.Same(slope.ShowInformation.Image, ((ImageViewer)entry.Shown).Controls.OfType<PictureBox>().Single().Image);
         Assert.Equal("Show information", GridText(slope, "ShowInformation"));
     }
 

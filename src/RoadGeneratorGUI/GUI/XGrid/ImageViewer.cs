@@ -16,27 +16,17 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.XGrid
         /// <param name="image">The picture to show.</param>
         public ImageViewer(Bitmap image)
         {
-            this.PictureBox = new PictureBox
+            this.Controls.Add(new PictureBox
             {
                 Dock = DockStyle.Fill,
                 Image = image,
                 Name = "PictureBox",
                 SizeMode = PictureBoxSizeMode.Zoom,
-            };
-            this.Controls.Add(this.PictureBox);
+            });
             this.Name = "ImageViewer";
-            this.Size = image != null ? image.Size : new Size(100, 100);
+            this.Size = image.Size;
         }
 
         #endregion Constructors
-
-        #region Properties
-
-        /// <summary>
-        /// Gets the picture box showing the image.
-        /// </summary>
-        public PictureBox PictureBox { get; }
-
-        #endregion Properties
     }
 }
