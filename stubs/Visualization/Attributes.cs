@@ -1,56 +1,48 @@
 // Stand-in for torneTec.Visualization.PropertyGrid (the XGrid library, not available): attributes the view models carry.
-// Each keeps its constructor values for the grid to read.
+// The XGrid stand-in (a plain PropertyGrid) reads none of them, so they keep no values, but for TableCellDefaultWidth's
+// width (read by CollectionDescriptor) and ActionButton's Description (set by ExtendedActionButtonAttribute).
 using System;
 
 namespace torneTec.Visualization.PropertyGrid
 {
     public class SortOrderAttribute : Attribute
     {
-        public SortOrderAttribute(int sortOrder) => SortOrder = sortOrder;
-        public int SortOrder { get; }
+        public SortOrderAttribute(int sortOrder) { }
     }
 
     /// <summary>Format string used to show the value (e.g. "F3").</summary>
     public class StringFormatAttribute : Attribute
     {
-        public StringFormatAttribute(string format) => Format = format;
-        public string Format { get; }
+        public StringFormatAttribute(string format) { }
     }
 
     public class UnitAttribute : Attribute
     {
-        public UnitAttribute(string unit) => Unit = unit;
-        public string Unit { get; }
+        public UnitAttribute(string unit) { }
     }
 
     /// <summary>Allowed value range of a numeric property.</summary>
     public class RangeCheckAttribute : Attribute
     {
-        public RangeCheckAttribute(double minimum, double maximum) { Minimum = minimum; Maximum = maximum; }
-        public double Minimum { get; }
-        public double Maximum { get; }
+        public RangeCheckAttribute(double minimum, double maximum) { }
     }
 
-    /// <summary>The property is editable only while property <see cref="PropertyName"/> has <see cref="Value"/>.</summary>
+    /// <summary>The property is editable only while property propertyName has value.</summary>
     public class DependencyInvokeBindingAttribute : Attribute
     {
-        public DependencyInvokeBindingAttribute(string propertyName, object value) { PropertyName = propertyName; Value = value; }
-        public string PropertyName { get; }
-        public object Value { get; }
+        public DependencyInvokeBindingAttribute(string propertyName, object value) { }
     }
 
     public class ExpandedAttribute : Attribute
     {
-        public ExpandedAttribute(bool expanded = true) => Expanded = expanded;
-        public bool Expanded { get; }
+        public ExpandedAttribute(bool expanded = true) { }
     }
 
     public enum ExpandableStyle { NestedCollapsed }
 
     public class ExpandableStyleAttribute : Attribute
     {
-        public ExpandableStyleAttribute(ExpandableStyle style) => Style = style;
-        public ExpandableStyle Style { get; }
+        public ExpandableStyleAttribute(ExpandableStyle style) { }
     }
 
     public enum ActionButtonType { Default, Normal, Button, Apply, ApplyReset, DescriptionButton, EllipsisBold, OpenEditor, Small }
@@ -58,32 +50,27 @@ namespace torneTec.Visualization.PropertyGrid
     /// <summary>The property is shown as a button with text <see cref="Description"/>; setting the property runs the action.</summary>
     public class ActionButtonAttribute : Attribute
     {
-        public ActionButtonAttribute(string description, ActionButtonType type = ActionButtonType.Default) { Description = description; Type = type; }
+        public ActionButtonAttribute(string description, ActionButtonType type = ActionButtonType.Default) { }
         public string Description { get; set; }
-        public ActionButtonType Type { get; }
     }
 
     public enum ToolTipAccessType { Default, AlwaysUseMethodAccess }
 
-    /// <summary>The tool tip text is read from the owner's property <see cref="PropertyName"/>.</summary>
+    /// <summary>The tool tip text is read from the owner's property propertyName.</summary>
     public class ToolTipAttribute : Attribute
     {
-        public ToolTipAttribute(string propertyName, ToolTipAccessType accessType = ToolTipAccessType.Default) { PropertyName = propertyName; AccessType = accessType; }
-        public string PropertyName { get; }
-        public ToolTipAccessType AccessType { get; }
+        public ToolTipAttribute(string propertyName, ToolTipAccessType accessType = ToolTipAccessType.Default) { }
     }
 
-    /// <summary>The cell is drawn by an instance of <see cref="CellContentType"/> (a <see cref="GridCellContentBase"/>).</summary>
+    /// <summary>The cell is drawn by an instance of cellContentType (a <see cref="GridCellContentBase"/>).</summary>
     public class OwnerDrawCellAttribute : Attribute
     {
-        public OwnerDrawCellAttribute(Type cellContentType) => CellContentType = cellContentType;
-        public Type CellContentType { get; }
+        public OwnerDrawCellAttribute(Type cellContentType) { }
     }
 
     public class CellHeightAttribute : Attribute
     {
-        public CellHeightAttribute(int height) => Height = height;
-        public int Height { get; }
+        public CellHeightAttribute(int height) { }
     }
 
     public class TableCellDefaultWidthAttribute : Attribute
@@ -99,15 +86,13 @@ namespace torneTec.Visualization.PropertyGrid
 
     public class PropertyDisplayNameVisibleAttribute : Attribute
     {
-        public PropertyDisplayNameVisibleAttribute(bool visible) => Visible = visible;
-        public bool Visible { get; }
+        public PropertyDisplayNameVisibleAttribute(bool visible) { }
     }
 
-    /// <summary>The collection is shown as a table described by <see cref="DescriptorType"/> (a <see cref="CollectionDescriptor"/>).</summary>
+    /// <summary>The collection is shown as a table described by descriptorType (a <see cref="CollectionDescriptor"/>).</summary>
     public class CollectionAttribute : Attribute
     {
-        public CollectionAttribute(Type descriptorType) => DescriptorType = descriptorType;
-        public Type DescriptorType { get; }
+        public CollectionAttribute(Type descriptorType) { }
     }
 }
 
@@ -118,11 +103,9 @@ namespace torneTec.Visualization.PropertyGrid.Appearance
     /// <summary>Appearance of values that are aliases.</summary>
     public class AliasUIAppearance { }
 
-    /// <summary>Gives a property the appearance <see cref="AppearanceType"/> on <see cref="Target"/>.</summary>
+    /// <summary>Gives a property the appearance appearanceType on target.</summary>
     public class UIAppearanceAttribute : Attribute
     {
-        public UIAppearanceAttribute(Type appearanceType, UIAppearanceTarget target) { AppearanceType = appearanceType; Target = target; }
-        public Type AppearanceType { get; }
-        public UIAppearanceTarget Target { get; }
+        public UIAppearanceAttribute(Type appearanceType, UIAppearanceTarget target) { }
     }
 }

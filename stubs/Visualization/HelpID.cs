@@ -6,8 +6,7 @@ namespace torneTec.Visualization;
 /// <summary>The help topic shown for a property.</summary>
 public class HelpIDAttribute : Attribute
 {
-    public HelpIDAttribute(int helpID) => HelpID = helpID;
-    public int HelpID { get; }
+    public HelpIDAttribute(int helpID) { }
 }
 
 /// <summary>Named help topic ids.</summary>

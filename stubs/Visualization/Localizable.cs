@@ -16,11 +16,7 @@ public class LocalizableCategoryAttribute : CategoryAttribute
     {
         baseName = resourceBaseName;
         this.assemblyName = assemblyName;
-        SortOrder = sortOrder;
     }
-
-    /// <summary>Position of the category among the others.</summary>
-    public int SortOrder { get; }
 
     protected override string GetLocalizedString(string value) => ResourceText.Get(value, baseName, assemblyName);
 }
