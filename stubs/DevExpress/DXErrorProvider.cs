@@ -11,9 +11,6 @@ public class ErrorInfo
     public ErrorType ErrorType { get; set; }
 }
 
-/// <summary>Implemented by objects that report errors for themselves and for single properties.</summary>
-public interface IDXDataErrorInfo
-{
-    void GetPropertyError(string propertyName, ErrorInfo info);
-    void GetError(ErrorInfo info);
-}
+/// <summary>Implemented by objects that report errors for themselves and for single properties (GetError, GetPropertyError;
+/// DevExpress's grid calls them, the XGrid stand-in does not).</summary>
+public interface IDXDataErrorInfo { }

@@ -23,17 +23,7 @@ public readonly struct DiagramBounds
 }
 
 /// <summary>Raised after a shape group has been moved.</summary>
-public class DiagramShapeMovedEventArgs : EventArgs
-{
-    public DiagramShapeMovedEventArgs(double offsetX, double offsetY)
-    {
-        OffsetX = offsetX;
-        OffsetY = offsetY;
-    }
-
-    public double OffsetX { get; }
-    public double OffsetY { get; }
-}
+public class DiagramShapeMovedEventArgs : EventArgs { }
 
 /// <summary>The group of shapes selected together in the diagram.</summary>
 public class DiagramShapeGroup
@@ -51,6 +41,6 @@ public class DiagramShapeGroup
     public void Move(double offsetX, double offsetY)
     {
         Bounds = new DiagramBounds(Bounds.X + offsetX, Bounds.Y + offsetY, Bounds.Width, Bounds.Height);
-        Moved?.Invoke(this, new DiagramShapeMovedEventArgs(offsetX, offsetY));
+        Moved?.Invoke(this, new DiagramShapeMovedEventArgs());
     }
 }

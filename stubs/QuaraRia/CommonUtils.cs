@@ -53,7 +53,7 @@ public sealed class UndoRedoStackManager
 public static class ClipboardExtensions
 {
     /// <summary>
-    /// Reads clipboard data of <paramref name="format"/> stored as a list of byte arrays (or streams) and returns
+    /// Reads clipboard data of <paramref name="format"/> stored as a list of byte arrays and returns
     /// one readable stream per entry. False when the clipboard holds no such data.
     /// </summary>
     public static bool GetMemoryStreamListData(string format, out IList<MemoryStream> streams)
@@ -65,9 +65,6 @@ public static class ClipboardExtensions
         {
             case IEnumerable<byte[]> arrays:
                 streams = arrays.Select(bytes => new MemoryStream(bytes)).ToList();
-                return true;
-            case IEnumerable<MemoryStream> memoryStreams:
-                streams = memoryStreams.Select(s => new MemoryStream(s.ToArray())).ToList();
                 return true;
             default:
                 return false;

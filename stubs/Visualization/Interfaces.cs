@@ -33,8 +33,6 @@ public interface INotifyObjectChanged
 /// <summary>A list the grid shows item by item.</summary>
 public interface IPropertyGridBaseList
 {
-    int Count { get; }
-    Type ListItemType { get; }
     object Item(int index);
 }
 

@@ -1,5 +1,5 @@
 // Stand-in for the data layer's message handling (ScenarioAccess.Data.Core.Utils, not available): keeps the submitted
-// messages, raises Submitted, and writes to standard error when nobody listens.
+// messages and writes them to standard error.
 using System;
 using System.Collections.Generic;
 using torneTec.ScenarioManagement.ScenarioAccess.Data.Core.Utils.Interfaces;
@@ -13,15 +13,10 @@ public sealed class MessageHandling<T> : IMessageHandling<T>
     /// <summary>The submitted messages, oldest first.</summary>
     public IReadOnlyList<T> Messages => messages;
 
-    public event EventHandler<T> Submitted;
-
     public void Submit(T message)
     {
         messages.Add(message);
-        if (Submitted != null)
-            Submitted(this, message);
-        else
-            Console.Error.WriteLine($"{typeof(T).Name}: {message}");
+        Console.Error.WriteLine($"{typeof(T).Name}: {message}");
     }
 }
 

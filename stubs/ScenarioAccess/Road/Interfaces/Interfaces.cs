@@ -119,18 +119,11 @@ public class ReadOnlyObservableCollectionWithPublicEvents<T> : ReadOnlyObservabl
     public ReadOnlyObservableCollectionWithPublicEvents(ObservableCollection<T> list) : base(list) { }
 
     [field: NonSerialized] public event NotifyCollectionChangedEventHandler CollectionChangedEvent;
-    [field: NonSerialized] public event PropertyChangedEventHandler PropertyChangedEvent;
 
     protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs args)
     {
         base.OnCollectionChanged(args);
         CollectionChangedEvent?.Invoke(this, args);
-    }
-
-    protected override void OnPropertyChanged(PropertyChangedEventArgs args)
-    {
-        base.OnPropertyChanged(args);
-        PropertyChangedEvent?.Invoke(this, args);
     }
 
     public int FindIndex(Predicate<T> match)

@@ -186,7 +186,6 @@ public class JunctionPositionMarker : PositionMarker
 {
     [DataMember] private double relativeX, relativeY;
 
-    public Junction Junction => Owner as Junction;
     public double RelativeX { get => relativeX; set { if (SetProperty(ref relativeX, value)) ReferenceMoved(); } }
     public double RelativeY { get => relativeY; set { if (SetProperty(ref relativeY, value)) ReferenceMoved(); } }
     public double AbsoluteX { get => X; set => X = value; }

@@ -17,14 +17,13 @@ public delegate void ShowPropertyReferenceHandler(IPropertyReference sender, ref
 [DataContract]
 public class RoadDataPropertyReference : IPropertyReference
 {
-    public RoadDataPropertyReference(PropertyReferenceContainer owner, string propertyName, string displayName, string description)
+    public RoadDataPropertyReference(PropertyReferenceContainer owner, string propertyName, string displayName)
     {
-        Owner = owner; PropertyName = propertyName; DisplayName = displayName; Description = description;
+        Owner = owner; PropertyName = propertyName; DisplayName = displayName;
     }
     [DataMember] public PropertyReferenceContainer Owner { get; private set; }
     [DataMember] public string PropertyName { get; private set; }
     [DataMember] public string DisplayName { get; private set; }
-    [DataMember] public string Description { get; private set; }
     /// <summary>Raises the owner's ShowPropertyReferenceEvent for this reference.</summary>
     public void Show() => Owner.RaiseShowPropertyReference(this, new List<IPropertyReferenceContainer>());
     public override string ToString() => DisplayName ?? PropertyName;
@@ -49,7 +48,7 @@ public abstract class PropertyReferenceContainer : Element, IPropertyReferenceCo
     public void CreateNewAliasVariable(string propertyName, string displayName, string description)
     {
         if (GetType().GetProperty(propertyName) == null || ReadOnlyPropertyReferenceList.Any(r => r.PropertyName == propertyName)) return;
-        references.Add(new RoadDataPropertyReference(this, propertyName, displayName, description));
+        references.Add(new RoadDataPropertyReference(this, propertyName, displayName));
     }
 
     public void RemoveAllPropertyReferences(string propertyName)

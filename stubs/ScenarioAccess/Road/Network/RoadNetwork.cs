@@ -37,9 +37,6 @@ public class RoadNetwork : DetailedElement
 
     public RoadNetwork() => Attach();
 
-    /// <summary>Raised when an element finished a compound operation.</summary>
-    public event EventHandler AllOperationsFinishedHandler;
-
     public ObservableCollection<Road> Roads => roads;
     public ObservableCollection<Junction> Junctions => junctions;
     public ObservableCollection<Route> Routes => routes;
@@ -180,7 +177,6 @@ public class RoadNetwork : DetailedElement
     private void AttachElement(RoadNetworkElement e)
     {
         DetachHandlers(e);
-        e.Network = this;
         e.IsRemoved = false;
         e.ReadOnlyPositionMarkers.CollectionChangedEvent += Element_ListChanged;
         e.ReadOnlyObjectList.CollectionChangedEvent += Element_ListChanged;
@@ -193,7 +189,6 @@ public class RoadNetwork : DetailedElement
         if (Elements.Contains(e)) return;
         DetachHandlers(e);
         foreach (var cp in e.ConnectionPointsExtended.OfType<ConnectionPoint>()) cp.Disconnect();
-        e.Network = null;
         e.IsRemoved = true;
     }
 
@@ -207,11 +202,7 @@ public class RoadNetwork : DetailedElement
 
     private void Element_ListChanged(object sender, NotifyCollectionChangedEventArgs e) => SyncLists();
 
-    private void Element_AllOperationsFinished(object sender, EventArgs e)
-    {
-        CheckRoutes();
-        AllOperationsFinishedHandler?.Invoke(sender, e);
-    }
+    private void Element_AllOperationsFinished(object sender, EventArgs e) => CheckRoutes();
 
     private void SyncLists()
     {

@@ -45,9 +45,6 @@ public abstract class RoadNetworkElement : DetailedElement, IRoad
     /// <summary>Surface (friction and tire parameter) of the whole element.</summary>
     public Surface SurfaceCondition => surfaceCondition;
 
-    /// <summary>The network the element belongs to (set when added).</summary>
-    public RoadNetwork Network { get; internal set; }
-
     public abstract IEnumerable<IConnectionPoint> ConnectionPointsExtended { get; }
 
     public ReadOnlyObservableCollectionWithPublicEvents<IPositionMarker> ReadOnlyPositionMarkers => roPositionMarkers ??= new(positionMarkers);
