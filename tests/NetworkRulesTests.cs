@@ -157,18 +157,23 @@ public class NetworkRulesTests : Host
     }
 
     [Fact]
-    public void AnAliasOnARouteIsShownWithoutOwner()
+    public void AnAliasOnARouteOrItsSectionIsShownWithoutOwner()
     {
+        var road = Road(0);
         Network.AddRoute(VMRoute.Create());
+        Network.Routes[0].Add(Start(road));
         var data = Data.Routes[0];
-        data.CreateNewAliasVariable("Name", "Route name", "");
-        RoadNetworkShowPropertyReferenceEventArgs shown = null;
-        Manager.ShowPropertyReference += (s, e) => shown = e;
+        var shown = new List<RoadNetworkShowPropertyReferenceEventArgs>();
+        Manager.ShowPropertyReference += (s, e) => shown.Add(e);
 
-        ((Data.RoadDataPropertyReference)data.ReadOnlyPropertyReferenceList.Single()).Show();
+        foreach (Data.PropertyReferenceContainer owner in new Data.PropertyReferenceContainer[] { data, data.SectionsReadOnlyList.Single() })
+        {
+            owner.CreateNewAliasVariable("IsRemoved", "removed", "");
+            ((Data.RoadDataPropertyReference)owner.ReadOnlyPropertyReferenceList.Single()).Show();
+        }
 
-        Assert.Same(Network.Routes[0], shown.ViewModel);
-        Assert.Null(shown.Owner);
+        Assert.Equal(new object[] { Network.Routes[0], Network.Routes[0].RouteSections[0] }, shown.Select(e => e.ViewModel));
+        Assert.All(shown, e => Assert.Null(e.Owner));
     }
 
     [Fact]

@@ -161,7 +161,7 @@ public class RoadNetwork : DetailedElement
         junctions.CollectionChanged += Elements_CollectionChanged;
         routes.CollectionChanged += Routes_CollectionChanged;
         foreach (var e in Elements) AttachElement(e);
-        foreach (var r in routes) AttachRoute(r, true);
+        foreach (var r in routes) ForwardShowPropertyReference(r, true);
         SyncLists();
     }
 
@@ -226,14 +226,8 @@ public class RoadNetwork : DetailedElement
 
     private void Routes_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
     {
-        if (e.OldItems != null) foreach (Route r in e.OldItems) { AttachRoute(r, false); r.IsRemoved = true; }
-        if (e.NewItems != null) foreach (Route r in e.NewItems) { AttachRoute(r, true); r.IsRemoved = false; }
-    }
-
-    private void AttachRoute(Route r, bool attach)
-    {
-        ForwardShowPropertyReference(r, attach);
-        foreach (var s in r.SectionsReadOnlyList) ForwardShowPropertyReference(s, attach);
+        if (e.OldItems != null) foreach (Route r in e.OldItems) { ForwardShowPropertyReference(r, false); r.IsRemoved = true; }
+        if (e.NewItems != null) foreach (Route r in e.NewItems) { ForwardShowPropertyReference(r, true); r.IsRemoved = false; }
     }
 
     private void CheckRoutes()

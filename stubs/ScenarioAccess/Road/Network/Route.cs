@@ -87,6 +87,9 @@ public class RouteSection : PropertyReferenceContainer, IRouteSection
     public ConnectionPoint EndConnectionPoint => end;
     /// <summary>The road or junction the section runs over.</summary>
     public RoadNetworkElement Owner => start?.Owner;
+    /// <summary>The route the section belongs to, which passes its show requests on (not serialized; the route sets it again).</summary>
+    internal Route Route;
+    protected override PropertyReferenceContainer Container => Route;
 
     /// <summary>The trajectories of the junction this section may follow (none on roads).</summary>
     public ReadOnlyObservableCollectionWithPublicEvents<ICheckedTrajectory> ReadOnlyTrajectories
@@ -235,6 +238,7 @@ public class Route : DetailedElement
     {
         if (section is not RouteSection s || !sections.Contains(s)) return;
         s.PropertyChanged -= Section_PropertyChanged;
+        s.Route = null;
         sections.Remove(s);
         s.IsRemoved = true;
         CheckValidity();
@@ -268,6 +272,7 @@ public class Route : DetailedElement
     private void AddSection(RouteSection s)
     {
         s.PropertyChanged += Section_PropertyChanged;
+        s.Route = this;
         sections.Add(s);
     }
 
@@ -279,7 +284,7 @@ public class Route : DetailedElement
     [OnDeserialized]
     private void OnDeserializedRoute(StreamingContext c)
     {
-        foreach (var s in sections) s.PropertyChanged += Section_PropertyChanged;
+        foreach (var s in sections) { s.PropertyChanged += Section_PropertyChanged; s.Route = this; }
         violation = RouteViolationTypes.Empty;
     }
 }
