@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Linq;
@@ -56,6 +57,19 @@ public abstract class Host : IDisposable
         var holder = new MessageHandlingHolder<RoadMessages>();
         FactoryManager.Instance.Register<IMessageHandlingHolder<RoadMessages>>(holder);
         return (MessageHandling<RoadMessages>)holder.Instance;
+    }
+
+    /// <summary>Puts an alias on the property of each owner and uses its "show reference"; returns what reached the host.</summary>
+    protected List<RoadNetworkShowPropertyReferenceEventArgs> ShowAliases(string property, params Data.PropertyReferenceContainer[] owners)
+    {
+        var shown = new List<RoadNetworkShowPropertyReferenceEventArgs>();
+        Manager.ShowPropertyReference += (s, e) => shown.Add(e);
+        foreach (var owner in owners)
+        {
+            owner.CreateNewAliasVariable(property, property, "");
+            ((Data.RoadDataPropertyReference)owner.ReadOnlyPropertyReferenceList.Single()).Show();
+        }
+        return shown;
     }
 
     internal static string Text(string key) =>

@@ -94,14 +94,8 @@ public class NetworkJobsTests : Host
     {
         var road = Road(0);
         var data = Data.Roads[0];
-        var shown = new List<RoadNetworkShowPropertyReferenceEventArgs>();
-        Manager.ShowPropertyReference += (s, e) => shown.Add(e);
 
-        foreach (var owner in new Data.PropertyReferenceContainer[] { data, (Data.PositionMarker)data.CreatePositionMarker(), data.Segments[0] })
-        {
-            owner.CreateNewAliasVariable("Name", "name", "");
-            ((Data.RoadDataPropertyReference)owner.ReadOnlyPropertyReferenceList.Single()).Show();
-        }
+        var shown = ShowAliases("Name", data, (Data.PositionMarker)data.CreatePositionMarker(), data.Segments[0]);
 
         Assert.Equal(new object[] { road, road.PositionMarkers[0], road.SegmentHandler.Segments[0] }, shown.Select(e => e.ViewModel));
         Assert.All(shown, e => Assert.Same(road, e.Owner));

@@ -162,15 +162,8 @@ public class NetworkRulesTests : Host
         var road = Road(0);
         Network.AddRoute(VMRoute.Create());
         Network.Routes[0].Add(Start(road));
-        var data = Data.Routes[0];
-        var shown = new List<RoadNetworkShowPropertyReferenceEventArgs>();
-        Manager.ShowPropertyReference += (s, e) => shown.Add(e);
 
-        foreach (Data.PropertyReferenceContainer owner in new Data.PropertyReferenceContainer[] { data, data.SectionsReadOnlyList.Single() })
-        {
-            owner.CreateNewAliasVariable("IsRemoved", "removed", "");
-            ((Data.RoadDataPropertyReference)owner.ReadOnlyPropertyReferenceList.Single()).Show();
-        }
+        var shown = ShowAliases("IsRemoved", Data.Routes[0], Data.Routes[0].SectionsReadOnlyList.Single());
 
         Assert.Equal(new object[] { Network.Routes[0], Network.Routes[0].RouteSections[0] }, shown.Select(e => e.ViewModel));
         Assert.All(shown, e => Assert.Null(e.Owner));
