@@ -291,8 +291,22 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Junction
                         break;
                     }
 
-                case NotifyCollectionChangedAction.Remove:
                 case NotifyCollectionChangedAction.Reset:
+                    {
+                        foreach (VMJunctionNode node in Nodes)
+                        {
+                            node.Dispose();
+                        }
+                        Nodes.Clear();
+                        foreach (JunctionNode node in EncapsulatedObject.ReadOnlyNodes)
+                        {
+                            Nodes.Add(CreateWrapper(node));
+                        }
+
+                        break;
+                    }
+
+                case NotifyCollectionChangedAction.Remove:
                     {
                         if (e.OldItems.Count > 0)
                         {
