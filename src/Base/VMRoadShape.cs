@@ -288,8 +288,23 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
                         break;
                     }
 
-                case NotifyCollectionChangedAction.Remove:
                 case NotifyCollectionChangedAction.Reset:
+                    {
+                        foreach (VMRoadNode vmNode in Nodes)
+                        {
+                            vmNode.Dispose();
+                        }
+
+                        Nodes.Clear();
+
+                        foreach (RoadNode node in EncapsulatedObject.ReadOnlyNodes)
+                        {
+                            Nodes.Add(CreateWrapper(node));
+                        }
+                        break;
+                    }
+
+                case NotifyCollectionChangedAction.Remove:
                     {
                         if (e.OldItems.Count > 0)
                         {
