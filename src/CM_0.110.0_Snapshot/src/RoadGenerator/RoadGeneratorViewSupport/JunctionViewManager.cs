@@ -366,6 +366,13 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Junction
                     }
 
                     break;
+                case JunctionSelectionTypes.LaneLink:
+                    foreach (VMLaneLink laneLink in SelectedLaneLinks)
+                    {
+                        refreshedElements.Add(laneLink);
+                    }
+
+                    break;
             }
 
             if (ServiceProviderAdapter.XGrid != null)
