@@ -96,8 +96,18 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
                 case NotifyCollectionChangedAction.Move:
                     LaneSections.Move(e.OldStartingIndex, e.NewStartingIndex);
                     break;
-                case NotifyCollectionChangedAction.Remove:
                 case NotifyCollectionChangedAction.Reset:
+                    foreach (VMRoadLaneSection sectionViewModel in laneSections)
+                    {
+                        sectionViewModel.Dispose();
+                    }
+                    laneSections.Clear();
+                    foreach (LaneSection section in encapsulatedObject)
+                    {
+                        laneSections.Add(new VMRoadLaneSection(section, lineInterpretation));
+                    }
+                    break;
+                case NotifyCollectionChangedAction.Remove:
                     if (e.OldItems.Count > 0)
                     {
                         foreach (var item in e.OldItems)
