@@ -191,7 +191,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
         foreach (var element in SelectedElements.Where(e => e is VMJunction))
         {
           var junction = (VMJunction) element;
-          junction.V2XEnabled = value.Value;
+          junction.V2XEnabled = value ?? junction.V2XEnabled;
         }
       }
     }
@@ -222,7 +222,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
         foreach (var element in SelectedElements.Where(e => e is VMJunction))
         {
           var junction = (VMJunction) element;
-          if (junction.V2XEnabled)
+          if (junction.V2XEnabled && value.HasValue)
             junction.LaneWidth = value.Value;
         }
       }
@@ -271,7 +271,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
         foreach (var element in SelectedElements.Where(e => e is VMJunction))
         {
           var junction = (VMJunction) element;
-          junction.AutomaticAdaption = value.Value;
+          junction.AutomaticAdaption = value ?? junction.AutomaticAdaption;
         }
       }
     }
