@@ -37,7 +37,6 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Configuration
 
     public VMObjectMapping(ObjectMapping om)
     {
-      objectMapping = om;
       SetObjectMapping(om);
     }
     #endregion
@@ -329,7 +328,6 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Configuration
 
     public VMSignalMapping(SignalMapping sm)
     {
-      signalMapping = sm;
       SetSignalMapping(sm);
     }
     #endregion
