@@ -308,8 +308,16 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Junction
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Move:
                     this.Surfaces.Move(e.OldStartingIndex, e.NewStartingIndex);
                     break;
-                case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
                 case System.Collections.Specialized.NotifyCollectionChangedAction.Reset:
+                    foreach (var surface in this.Surfaces)
+                    {
+                        surface.Dispose();
+                    }
+
+                    this.FilteredSurfaces.Clear();
+                    this.Surfaces.Clear();
+                    break;
+                case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
                     if (e.OldItems.Count > 0)
                     {
                         foreach (Map<JunctionMapPoint> map in e.OldItems)
