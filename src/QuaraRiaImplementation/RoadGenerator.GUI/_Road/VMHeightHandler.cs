@@ -157,6 +157,11 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
             case NotifyCollectionChangedAction.Reset:
                // ItemSource might be cleared when only one VMHeightPoint is assumed to be existing
                // Keep first element and dispose all others
+               if (this.HeightPoints.Count == 0)
+               {
+                  break;
+               }
+
                VMHeightPoint first = this.HeightPoints[0];
                for (int i = 1; i < this.HeightPoints.Count; i++)
                {
