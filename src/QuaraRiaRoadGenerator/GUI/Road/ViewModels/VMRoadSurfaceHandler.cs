@@ -146,6 +146,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
         case NotifyCollectionChangedAction.Add:
           if (e.NewItems.Count > 0)
           {
+            int index = e.NewStartingIndex;
             foreach (Map<RoadMapPoint> item in e.NewItems)
             {
               VMRoadSurface data = null;
@@ -174,7 +175,14 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
               }
 
               this.FilteredSurfaces.Add(data);
-              this.Surfaces.Add(data);
+              if (index >= 0)
+              {
+                this.Surfaces.Insert(index++, data);
+              }
+              else
+              {
+                this.Surfaces.Add(data);
+              }
             }
           }
 
@@ -182,8 +190,16 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
         case NotifyCollectionChangedAction.Move:
           this.Surfaces.Move(e.OldStartingIndex, e.NewStartingIndex);
           break;
-        case NotifyCollectionChangedAction.Remove:
         case NotifyCollectionChangedAction.Reset:
+          foreach (VMRoadSurface surface in this.Surfaces)
+          {
+            surface.Dispose();
+          }
+
+          this.FilteredSurfaces.Clear();
+          this.Surfaces.Clear();
+          break;
+        case NotifyCollectionChangedAction.Remove:
           if (e.OldItems.Count > 0)
           {
             foreach (Map<RoadMapPoint> item in e.OldItems)
