@@ -269,6 +269,11 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Configuration
       SelectedSignalMappings = null;
       SelectedObjectMappings = null;
       header = null;
+      if (config != null)
+      {
+        config.Mapping.SignalMappings.CollectionChanged -= SignalMappingsChanged;
+        config.Mapping.ObjectMappings.CollectionChanged -= ObjectMappingsChanged;
+      }
       config = null;
     }
   }
