@@ -214,8 +214,15 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
           }
 
           break;
-        case NotifyCollectionChangedAction.Remove:
         case NotifyCollectionChangedAction.Reset:
+          foreach (VMSegment vm in this.segments)
+          {
+            vm.Dispose();
+          }
+
+          this.segments.Clear();
+          break;
+        case NotifyCollectionChangedAction.Remove:
           if (e.OldItems.Count > 0)
           {
             foreach (Segment s in e.OldItems)
