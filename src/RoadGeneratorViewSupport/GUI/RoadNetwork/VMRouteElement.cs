@@ -162,8 +162,8 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
         /// </summary>
         public override void Dispose()
         {
-            this.endPoint?.Dispose();
-            this.startPoint?.Dispose();
+            this.endPoint = null;
+            this.startPoint = null;
             if (owner != null)
             {
                 owner.PropertyChanged -= Road_PropertyChanged;
