@@ -65,6 +65,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
                     // replace element
                     m_encapsulatedObject.Replace(index, lane.EncapsulatedObject);
                     this.Lanes.Remove(GetLane(index));
+                    lane.PropertyChanged += new PropertyChangedEventHandler(Lane_PropertyChanged);
                     this.Lanes.Add(lane);
                     success = true;
                 }
@@ -72,6 +73,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
                 {
                     if (m_encapsulatedObject.Insert(index, lane.EncapsulatedObject))
                     {
+                        lane.PropertyChanged += new PropertyChangedEventHandler(Lane_PropertyChanged);
                         this.Lanes.Add(lane);
                         success = true;
                     }
