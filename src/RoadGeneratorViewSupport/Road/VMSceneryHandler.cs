@@ -172,7 +172,15 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
                     break;
                 case NotifyCollectionChangedAction.Remove:
                 case NotifyCollectionChangedAction.Reset:
-                    if (e.OldItems.Count > 0)
+                    if (e.Action == NotifyCollectionChangedAction.Reset)
+                    {
+                        foreach (var item in this.Sceneries)
+                        {
+                            item.Dispose();
+                        }
+                        this.Sceneries.Clear();
+                    }
+                    else if (e.OldItems.Count > 0)
                     {
                         foreach (var environment in e.OldItems)
                         {
