@@ -858,6 +858,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
                         item.ShowPropertyReference -= this.Junction_ShowPropertyReference;
                         item.UserInterfaceUpdate -= this.Junction_UserInterfaceUpdate;
                         item.Dispose();
+                        this.RoadNetworkItems.Remove(item);
                     }
 
                     this.JunctionHandler.Clear();
@@ -1036,10 +1037,10 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
                         item.ShowPropertyReference -= this.Road_ShowPropertyReference;
                         item.UserInterfaceUpdate -= this.Road_UserInterfaceUpdate;
                         item.Dispose();
+                        this.RoadNetworkItems.Remove(item);
                     }
 
                     this.RoadHandler.Clear();
-                    this.RoadNetworkItems.Clear();
                     break;
             }
 
