@@ -172,7 +172,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
                     break;
                 case NotifyCollectionChangedAction.Remove:
                 case NotifyCollectionChangedAction.Reset:
-                    if (e.OldItems.Count > 0)
+                    if (e.OldItems != null && e.OldItems.Count > 0)
                     {
                         foreach (BaseMap map in e.OldItems)
                         {
