@@ -36,6 +36,11 @@ public class ConfigurationTests
         Assert.Single(manager.SignalMappings);
         Assert.Single(manager.ObjectMappings); // the mapping onto another target is not shown
 
+        string changed = null;
+        manager.SignalMappings[0].PropertyChanged += (s, e) => changed = e.PropertyName;
+        config.Mapping.SignalMappings[0].From.Country = "DE";
+        Assert.Equal("Country", changed);
+
         manager.SignalMappings.Add(new VMSignalMapping());
         Assert.Equal(2, config.Mapping.SignalMappings.Count);
         Assert.NotNull(config.Mapping.SignalMappings[1].From);
@@ -59,6 +64,7 @@ public class ConfigurationTests
         manager.SelectedObjectMappings.Clear();
         Assert.Equal("Author", GridValue("Author"));
         manager.Dispose();
+        config.Mapping.ObjectMappings.Add(new ObjectMapping { From = new ObjectFrom(), To = new ToType() });
     }
 
     [Fact]
