@@ -9,7 +9,7 @@ using Xunit;
 
 namespace RoadGeneratorViewSupport.Tests;
 
-/// <summary>F01: editing the OpenDRIVE import configuration through the ConfigurationViewManager.</summary>
+/// <summary>Editing the OpenDRIVE import configuration through the ConfigurationViewManager.</summary>
 public class ConfigurationTests
 {
     private readonly TestGrid grid = new();

@@ -15,7 +15,7 @@ using Data = torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 
 namespace RoadGeneratorViewSupport.Tests;
 
-/// <summary>The property-grid editor jobs E01-E08, E10, E11 through the editors, converters and objects the grid gets.</summary>
+/// <summary>The property-grid editor jobs through the editors, converters and objects the grid gets.</summary>
 public class EditorTests : Host
 {
     private readonly VMRoad road;

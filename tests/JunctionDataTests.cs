@@ -8,7 +8,7 @@ using Xunit;
 
 namespace RoadGeneratorViewSupport.Tests;
 
-/// <summary>The lane-link part of the junction jobs that runs without WPF (E09 allowed manoeuvres).</summary>
+/// <summary>The lane-link part of the junction jobs that runs without WPF (allowed manoeuvres).</summary>
 public class JunctionDataTests : Host
 {
     [Fact]

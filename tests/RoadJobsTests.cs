@@ -11,7 +11,7 @@ using Data = torneTec.ScenarioManagement.ScenarioAccess.Data.Road;
 
 namespace RoadGeneratorViewSupport.Tests;
 
-/// <summary>The road-view jobs (J23-J34), each through a road opened as the host opens it.</summary>
+/// <summary>The road-view jobs, each through a road opened as the host opens it.</summary>
 public class RoadJobsTests : RoadHost
 {
     [Fact]

@@ -23,7 +23,7 @@ public class RoadRulesTests : RoadHost
         RoadGeneratorMessageManagerAdapter.Instance.Handler = null;
     }
 
-    // --- road view manager (J23, J24)
+    // --- road view manager
 
     [Fact]
     public void ARoadOfMoreThan200SegmentsOpensWithoutHighlightingAndSaysSo()
@@ -145,7 +145,7 @@ public class RoadRulesTests : RoadHost
         Assert.Equal(0, updates);
     }
 
-    // --- segments (J25)
+    // --- segments
 
     [Fact]
     public void ASegmentGoesThroughSerializationAndIsNotFoundBeyondTheRoad()
@@ -160,7 +160,7 @@ public class RoadRulesTests : RoadHost
         Assert.Equal(-1, road.SegmentHandler.SearchS(road.Length + 10));
     }
 
-    // --- lanes and lane sections (J26)
+    // --- lanes and lane sections
 
     [Fact]
     public void LanesAreRemovedFromOutsideAndSectionsCopyEachOther()
@@ -183,7 +183,7 @@ public class RoadRulesTests : RoadHost
         Assert.Single(road.LaneSectionHandler.LaneSections);
     }
 
-    // --- height profile (J27)
+    // --- height profile
 
     [Fact]
     public void HeightPointsAreMovedOffsetAndInterpolated()
@@ -203,7 +203,7 @@ public class RoadRulesTests : RoadHost
         Assert.Equal(new[] { 0.0, 60 }, road.HeightHandler.HeightPoints.Select(p => p.S));
     }
 
-    // --- sceneries (J29)
+    // --- sceneries
 
     [Theory]
     [InlineData(SceneryTypes.Alley, typeof(VMESAlley))]
@@ -231,7 +231,7 @@ public class RoadRulesTests : RoadHost
         Assert.Equal(4, road.Shapes.Count); // both sides
     }
 
-    // --- surfaces (J30)
+    // --- surfaces
 
     [Theory]
     [InlineData(typeof(VMRoadHeightMap))]
@@ -259,7 +259,7 @@ public class RoadRulesTests : RoadHost
         Assert.IsType<GUI_JUNCTION_SURFACE_NOT_SUPPORTED>(message);
     }
 
-    // --- shapes (J31)
+    // --- shapes
 
     [Fact]
     public void ShapeNodesChangeTypeAndAreDeletedDownToTwo()
@@ -320,7 +320,7 @@ public class RoadRulesTests : RoadHost
         Assert.NotEmpty(road.TrafficObjects);
     }
 
-    // --- trim, close and queries (J34)
+    // --- trim, close and queries
 
     [Fact]
     public void TrimmingAtAPointCutsThereButNotFarFromTheRoad()
