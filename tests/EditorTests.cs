@@ -34,7 +34,7 @@ public class EditorTests : Host
     }
 
     [Fact]
-    public void E01_TickedLanesAreMappedAndSwitchingLaneMappingOffClosesTheDropDown()
+    public void TickedLanesAreMappedAndSwitchingLaneMappingOffClosesTheDropDown()
     {
         var roadObject = AddRoadObject(10);
         roadObject.UseLaneMapping = true;
@@ -66,7 +66,7 @@ public class EditorTests : Host
     }
 
     [Fact]
-    public void E02_TickedLaneSharingFlagsAreSetAndTheLastOneStays()
+    public void TickedLaneSharingFlagsAreSetAndTheLastOneStays()
     {
         var v2x = road.LaneSectionHandler.LaneSections[0].Lanes[0].V2XLaneProperties;
 
@@ -94,7 +94,7 @@ public class EditorTests : Host
     }
 
     [Fact]
-    public void E03_ClickedTextureIsWrittenToTheFrictionMap()
+    public void ClickedTextureIsWrittenToTheFrictionMap()
     {
         var frictionMap = new Data.FrictionMap<Data.RoadMapPoint>();
         road.SurfaceHandler.Insert(new VMRoadFrictionMap(frictionMap));
@@ -116,7 +116,7 @@ public class EditorTests : Host
     }
 
     [Fact]
-    public void E04_TheInformationDropDownShowsThePicture()
+    public void TheInformationDropDownShowsThePicture()
     {
         var slope = road.LateralSlopeHandler.LateralSlopePoints[0];
 
@@ -128,7 +128,7 @@ public class EditorTests : Host
     }
 
     [Fact]
-    public void E05_TheTrafficObjectPickedInTheDialogIsSetOnTheRoadObject()
+    public void TheTrafficObjectPickedInTheDialogIsSetOnTheRoadObject()
     {
         var roadObject = AddRoadObject(10);
         var tree = FactoryManager.Instance.GetFactory<ITrafficObjectServiceHolder>().Instance.Items.First(i => i.Name == "Tree");
@@ -146,7 +146,7 @@ public class EditorTests : Host
     }
 
     [Fact]
-    public void E06_TheParentIsChosenFromTheAvailableParents()
+    public void TheParentIsChosenFromTheAvailableParents()
     {
         var first = AddRoadObject(5);
         var second = AddRoadObject(10);
@@ -167,7 +167,7 @@ public class EditorTests : Host
     [InlineData("HeightInterpolation", "RadioButtonSmooth", "Smooth")]
     [InlineData("LineInterpretation", "RadioButtonISO", "ISO")]
     [InlineData("LineCurvatureLink", "RadioButtonExact", "Exact")]
-    public void E07_TheClickedPictureChoiceIsSetOnTheNetwork(string name, string radioButton, string expected)
+    public void TheClickedPictureChoiceIsSetOnTheNetwork(string name, string radioButton, string expected)
     {
         var entry = FakeGridEntry.Edit(Network, name,
             dropDown => FakeGridEntry.Find<RadioButton>(dropDown, r => r.Name == radioButton).PerformClick());
@@ -178,7 +178,7 @@ public class EditorTests : Host
     }
 
     [Fact]
-    public void E08_TheClickedLevelIsSetOnTheFreeLineShape()
+    public void TheClickedLevelIsSetOnTheFreeLineShape()
     {
         road.AddRoadShape(ShapeTypes.Line);
         var shape = road.Shapes.Single();
@@ -193,7 +193,7 @@ public class EditorTests : Host
     [InlineData("RoadType", "Motorway", "%RoadType=\"motorway\"")]
     [InlineData("UnitSpeed", "km/h", "%UnitSpeed=\"kmh\"")]
     [InlineData("LaneType", "Sidewalk", "%LaneType=\"0;sidewalk;0\"")]
-    public void E10_ValueListsOfferTheDisplayValuesAndTheChoiceReachesTheUserData(string list, string choice, string userData)
+    public void ValueListsOfferTheDisplayValuesAndTheChoiceReachesTheUserData(string list, string choice, string userData)
     {
         object owner = road;
         string name = list;
@@ -217,7 +217,7 @@ public class EditorTests : Host
     }
 
     [Fact]
-    public void E11_TheConvertButtonTurnsAContinuousShapeIntoARepeatingOne()
+    public void TheConvertButtonTurnsAContinuousShapeIntoARepeatingOne()
     {
         road.AddRoadShape(ShapeTypes.Continuous);
         var shape = road.Shapes.Single();

@@ -12,7 +12,7 @@ namespace RoadGeneratorViewSupport.Tests;
 public class JunctionDataTests : Host
 {
     [Fact]
-    public void E09_ManeuversTickedInTheDropDownAreSetOnTheLaneLink()
+    public void ManeuversTickedInTheDropDownAreSetOnTheLaneLink()
     {
         var lane = Road(0).LaneSectionHandler.LaneSections[0].GetLaneByIndex(-1);
         Road(0, 50);

@@ -18,7 +18,7 @@ namespace RoadGeneratorViewSupport.Tests;
 public class NetworkJobsTests : Host
 {
     [Fact]
-    public void J01_OpeningANetworkWrapsItsDataAndShowsItInTheGrid()
+    public void OpeningANetworkWrapsItsDataAndShowsItInTheGrid()
     {
         var loaded = new Data.RoadNetwork();
         loaded.Roads.Add(new Data.Road { Name = "A" });
@@ -32,7 +32,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J02_ConnectingARoadAsksForARedraw()
+    public void ConnectingARoadAsksForARedraw()
     {
         VMRoad a = Road(0), b = Road(300, 50);
         var redraws = new List<object>();
@@ -44,7 +44,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J03_ALongRunOperationSuppressesRedrawsAndSelectionEvents()
+    public void ALongRunOperationSuppressesRedrawsAndSelectionEvents()
     {
         VMRoad a = Road(0), b = Road(300, 50);
         int events = 0;
@@ -60,7 +60,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J04_ClosingEmptiesTheGridAndLeavesTheData()
+    public void ClosingEmptiesTheGridAndLeavesTheData()
     {
         Road(0);
         Grid.SelectedObjects = new object[] { "host object", Network.RoadHandler[0] };
@@ -74,7 +74,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J05_OpeningARoadViewHandsTheRoadToTheHost()
+    public void OpeningARoadViewHandsTheRoadToTheHost()
     {
         var road = Road(0);
         RoadViewManager view = null;
@@ -90,7 +90,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J06_ShowingAnAliasReferenceNamesTheRoadItLivesOn()
+    public void ShowingAnAliasReferenceNamesTheRoadItLivesOn()
     {
         var road = Road(0);
         var data = Data.Roads[0];
@@ -102,7 +102,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J07_InsertingARoadWhoseStartMeetsAnEndConnectsThem()
+    public void InsertingARoadWhoseStartMeetsAnEndConnectsThem()
     {
         int redraws = 0;
         Manager.UserInterfaceUpdate += (s, e) => redraws++;
@@ -120,7 +120,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J09_DeletingTheSelectedRoadRemovesItFromDataAndView()
+    public void DeletingTheSelectedRoadRemovesItFromDataAndView()
     {
         var messages = FreshRoadMessages();
         VMRoad a = Road(0), b = Road(100);
@@ -137,7 +137,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J11_AGroupShowsAndSetsWhatTheSelectedRoadsShare()
+    public void AGroupShowsAndSetsWhatTheSelectedRoadsShare()
     {
         VMRoad a = Road(0), b = Road(0, 50);
         Manager.SelectedRoadsOrJunctions.Add(a);
@@ -159,7 +159,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J12_PositioningARoadMovesTheDataAndConnectsIt()
+    public void PositioningARoadMovesTheDataAndConnectsIt()
     {
         VMRoad a = Road(0), b = Road(300, 50);
         var changes = new List<string>();
@@ -175,7 +175,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J13_SplittingARoadAddsTheSecondPartConnected()
+    public void SplittingARoadAddsTheSecondPartConnected()
     {
         var road = Road(0);
 
@@ -189,7 +189,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J14_ConnectingAndDisconnectingRoads()
+    public void ConnectingAndDisconnectingRoads()
     {
         VMRoad a = Road(0), b = Road(300, 50);
 
@@ -203,7 +203,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J15_SelectingAnObjectShowsItInTheGrid()
+    public void SelectingAnObjectShowsItInTheGrid()
     {
         var road = Road(0);
         var events = new List<(RoadNetworkSelectionTypes, RoadNetworkSelectionTypes)>();
@@ -222,7 +222,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J16_NetworkSettingsEditedInTheGridReachTheData()
+    public void NetworkSettingsEditedInTheGridReachTheData()
     {
         var road = Road(0);
         var properties = TypeDescriptor.GetProperties(Network);
@@ -243,7 +243,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J17_ImportedUserSignalsAppearInTheGrid()
+    public void ImportedUserSignalsAppearInTheGrid()
     {
         var other = new Data.RoadNetwork();
         other.UserSignals[3].Alias = "Imported";
@@ -260,7 +260,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J18_RemovingAMarkerAndAnObjectFromTheNetworkView()
+    public void RemovingAMarkerAndAnObjectFromTheNetworkView()
     {
         var road = Road(0);
         road.AddPositionMarker();
@@ -276,7 +276,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J19_ARouteFollowsConnectedRoads()
+    public void ARouteFollowsConnectedRoads()
     {
         VMRoad a = Road(0), b = Road(100);
         int routeChanges = 0;
@@ -303,7 +303,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J20_AnAliasIsAddedAndRemovedThroughTheContextMenu()
+    public void AnAliasIsAddedAndRemovedThroughTheContextMenu()
     {
         var road = Road(0);
         int changed = 0;
@@ -323,7 +323,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J21_OpenDriveUserDataIsWrittenIntoTheDescription()
+    public void OpenDriveUserDataIsWrittenIntoTheDescription()
     {
         var road = Road(0);
 
@@ -337,7 +337,7 @@ public class NetworkJobsTests : Host
     }
 
     [Fact]
-    public void J22_AHeightStepAtAConnectionIsShownNotOk()
+    public void AHeightStepAtAConnectionIsShownNotOk()
     {
         VMRoad a = Road(0), b = Road(300, 50);
         Data.Roads[0].Heights.Insert(0, new Data.Height { H = 2 });

@@ -15,7 +15,7 @@ namespace RoadGeneratorViewSupport.Tests;
 public class RoadJobsTests : RoadHost
 {
     [Fact]
-    public void J23_SelectingASegmentShowsItInTheGridAndRaisesSelectionChanged()
+    public void SelectingASegmentShowsItInTheGridAndRaisesSelectionChanged()
     {
         RoadSelectionChangedEventArgs args = null;
         view.SelectionChanged += (s, e) => args = e;
@@ -33,7 +33,7 @@ public class RoadJobsTests : RoadHost
     }
 
     [Fact]
-    public void J24_DisplayOptionsAndZoomRaiseTheirEvents()
+    public void DisplayOptionsAndZoomRaiseTheirEvents()
     {
         var raised = new List<string>();
         view.HighlightSelectionChanged += (s, e) => raised.Add(e.PropertyName);
@@ -51,7 +51,7 @@ public class RoadJobsTests : RoadHost
     }
 
     [Fact]
-    public void J25_InsertingACircularSegmentLengthensTheRoad()
+    public void InsertingACircularSegmentLengthensTheRoad()
     {
         double length = road.Length;
         var circular = VMCircular.Create();
@@ -70,7 +70,7 @@ public class RoadJobsTests : RoadHost
     }
 
     [Fact]
-    public void J26_AppendingLanesAndSectionsUpdatesTheLaneIndices()
+    public void AppendingLanesAndSectionsUpdatesTheLaneIndices()
     {
         var section = road.LaneSectionHandler.LaneSections[0];
         Assert.Equal(("-1", "1"), (road.DirectLaneIndices, road.OncomingLaneIndices));
@@ -86,7 +86,7 @@ public class RoadJobsTests : RoadHost
     }
 
     [Fact]
-    public void J27_HeightPointsAreInsertedAndGoThroughAMatFile()
+    public void HeightPointsAreInsertedAndGoThroughAMatFile()
     {
         road.HeightHandler.Insert(40);
         var point = road.HeightHandler.HeightPoints.Single(p => p.S == 40);
@@ -105,7 +105,7 @@ public class RoadJobsTests : RoadHost
     }
 
     [Fact]
-    public void J28_LateralSlopePointsFollowTheRoad()
+    public void LateralSlopePointsFollowTheRoad()
     {
         var point = road.LateralSlopeHandler.LateralSlopePoints.Single();
         point.Angle = 2;
@@ -114,7 +114,7 @@ public class RoadJobsTests : RoadHost
     }
 
     [Fact]
-    public void J29_AHighwaySceneryGeneratesItsGuardRailShapes()
+    public void AHighwaySceneryGeneratesItsGuardRailShapes()
     {
         road.SceneryHandler.ChangeType(0, SceneryTypes.Highway);
         var highway = Assert.IsType<VMESHighway>(road.SceneryHandler.Sceneries.Single());
@@ -127,7 +127,7 @@ public class RoadJobsTests : RoadHost
     }
 
     [Fact]
-    public void J30_TheTableButtonAsksTheHostToEditTheTableMap()
+    public void TheTableButtonAsksTheHostToEditTheTableMap()
     {
         VMRoadTableMap requested = null;
         road.SurfaceHandler.EditTableMapRequest += map => requested = map;
@@ -144,7 +144,7 @@ public class RoadJobsTests : RoadHost
     }
 
     [Fact]
-    public void J31_AShapeIsAddedMovedTurnedAndGetsANode()
+    public void AShapeIsAddedMovedTurnedAndGetsANode()
     {
         Assert.True(road.AddRoadShape(ShapeTypes.Repeating));
         var shape = road.Shapes.Single();
@@ -160,7 +160,7 @@ public class RoadJobsTests : RoadHost
     }
 
     [Fact]
-    public void J32_ARoadObjectIsAddedAndRemoved()
+    public void ARoadObjectIsAddedAndRemoved()
     {
         Assert.True(road.AddRoadObject(Guid.NewGuid(), 20, 1.5));
         var roadObject = road.TrafficObjects.Single();
@@ -171,7 +171,7 @@ public class RoadJobsTests : RoadHost
     }
 
     [Fact]
-    public void J33_APositionMarkerIsAddedAndRemoved()
+    public void APositionMarkerIsAddedAndRemoved()
     {
         Assert.True(road.AddPositionMarker());
         var marker = road.PositionMarkers.Single();
@@ -182,7 +182,7 @@ public class RoadJobsTests : RoadHost
     }
 
     [Fact]
-    public void J34_TrimmingAndClosingChangeTheRoad()
+    public void TrimmingAndClosingChangeTheRoad()
     {
         road.TrimRoad(60, false);
         Assert.Equal(60, road.Length, 6);
