@@ -83,7 +83,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Junction
         public double X
         {
             get { return encapsulatedObject.AbsolutePosition.ReadOnlyX; }
-            set { ((RoadProxy.JunctionPosition)(object)encapsulatedObject.AbsolutePosition).X = value; }
+            set { encapsulatedObject.AbsolutePosition.X = value; }
         }
 
         [LocalizedCategory("XGrid_Category_JunctionNodeAbsolute", -1)]
@@ -96,7 +96,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Junction
         public double Y
         {
             get { return encapsulatedObject.AbsolutePosition.ReadOnlyY; }
-            set { ((RoadProxy.JunctionPosition)(object)encapsulatedObject.AbsolutePosition).Y = value; }
+            set { encapsulatedObject.AbsolutePosition.Y = value; }
         }
 
         [LocalizedCategory("XGrid_Category_JunctionNodeRelative", -2)]

@@ -18,10 +18,10 @@ public abstract class VMBasicLane : VMPropertyReferenceContainer
     private static IXmlDataContractSerializer SerializeHelper => FactoryManager.Instance.GetFactory<IXmlDataContractSerializerFactory>().Create();
 
     [Browsable(false)]
-    public ReadOnlyObservableCollectionWithPublicEvents<ILaneLink> ReadOnlySuccessorLaneLinks => (ReadOnlyObservableCollectionWithPublicEvents<ILaneLink>)(object)EncapsulatedObject.ReadOnlySuccessorLaneLinks;
+    public ReadOnlyObservableCollectionWithPublicEvents<ILaneLink> ReadOnlySuccessorLaneLinks => EncapsulatedObject.ReadOnlySuccessorLaneLinks;
 
     [Browsable(false)]
-    public ReadOnlyObservableCollectionWithPublicEvents<ILaneLink> ReadOnlyPredecessorLaneLinks => (ReadOnlyObservableCollectionWithPublicEvents<ILaneLink>)(object)EncapsulatedObject.ReadOnlyPredecessorLaneLinks;
+    public ReadOnlyObservableCollectionWithPublicEvents<ILaneLink> ReadOnlyPredecessorLaneLinks => EncapsulatedObject.ReadOnlyPredecessorLaneLinks;
 
     [Browsable(false)]
     public abstract BasicLane EncapsulatedObject { get; }

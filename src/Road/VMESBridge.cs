@@ -95,8 +95,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
         this.sideSelectionType = value;
         foreach (var item in this.EncapsulatedObject.ReadOnlyESItems)
         {
-          ESBaseItem baseItem = (ESBaseItem)(object)item;
-          baseItem.SideSelectionType = value;
+          item.SideSelectionType = value;
         }
       }
     }
