@@ -181,7 +181,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
         {
           var junction = (VMJunction) element;
           if (junction.V2XEnabled != lastJunction.V2XEnabled)
-            return new bool?();
+            return null;
         }
 
         return lastJunction?.V2XEnabled;
@@ -212,7 +212,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
         {
           var junction = (VMJunction) element;
           if (junction.LaneWidth != lastJunction.LaneWidth)
-            return new double?();
+            return null;
         }
 
         return lastJunction?.LaneWidth;
@@ -261,7 +261,7 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
         {
           var junction = (VMJunction) element;
           if (junction.AutomaticAdaption != lastJunction.AutomaticAdaption)
-            return new bool?();
+            return null;
         }
 
         return lastJunction?.AutomaticAdaption;
@@ -288,11 +288,11 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
         var junction = SelectedElements.FirstOrDefault(x => x is VMJunction) as VMJunction;
         if (junction == null)
           return null;
-        var flag = junction.InvalidPath.Count == 0;
+        var isConsistent = junction.InvalidPath.Count == 0;
         foreach (var element in SelectedElements.Where(e => e is VMJunction))
-          if (((VMJunction) element).InvalidPath.Count == 0 != flag)
+          if (((VMJunction) element).InvalidPath.Count == 0 != isConsistent)
             return null;
-        return new VMJunctionConsistency(flag);
+        return new VMJunctionConsistency(isConsistent);
       }
     }
 
