@@ -208,7 +208,7 @@ public class TrapezoidHeightMap<T> : HeightSineMap<T> where T : MapPoint, new()
     public double Angle { get => angle; set { if (SetProperty(ref angle, Math.Max(0, Math.Min(90, value)))) OnProfilesChanged(); } }
 
     /// <summary>The height the ramps reach within half the bump length (at most Height).</summary>
-    public double HeightReached => Math.Min(Math.Abs(Height), Math.Tan(Angle * Math.PI / 180) * ProfileLength / 2) * Math.Sign(Height);
+    public double HeightReached => Math.Min(Math.Abs(Height), Math.Tan(Angle / Geo.Deg) * ProfileLength / 2) * Math.Sign(Height);
 
     protected override void OnProfilesChanged()
     {

@@ -22,7 +22,7 @@ public class Point : PropertyReferenceContainer, IPoint
     /// <summary>Rotates <paramref name="point"/> around <paramref name="center"/> by <paramref name="angle"/> degrees.</summary>
     public static Point RotatePoint(Point center, Point point, double angle)
     {
-        double a = angle * Math.PI / 180, dx = point.X - center.X, dy = point.Y - center.Y;
+        double a = angle / Geo.Deg, dx = point.X - center.X, dy = point.Y - center.Y;
         return new Point(center.X + dx * Math.Cos(a) - dy * Math.Sin(a), center.Y + dx * Math.Sin(a) + dy * Math.Cos(a));
     }
 

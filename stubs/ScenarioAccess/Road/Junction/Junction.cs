@@ -57,13 +57,13 @@ public class Junction : RoadNetworkElement, IMapPlacement
     // --- coordinates
     public (double X, double Y) ToAbsolute(double x, double y)
     {
-        double a = referencePoint.AngleZ * Math.PI / 180;
+        double a = referencePoint.AngleZ / Geo.Deg;
         return (referencePoint.X + x * Math.Cos(a) - y * Math.Sin(a), referencePoint.Y + x * Math.Sin(a) + y * Math.Cos(a));
     }
 
     public (double X, double Y) ToRelative(double x, double y)
     {
-        double a = -referencePoint.AngleZ * Math.PI / 180, dx = x - referencePoint.X, dy = y - referencePoint.Y;
+        double a = -referencePoint.AngleZ / Geo.Deg, dx = x - referencePoint.X, dy = y - referencePoint.Y;
         return (dx * Math.Cos(a) - dy * Math.Sin(a), dx * Math.Sin(a) + dy * Math.Cos(a));
     }
 
@@ -77,7 +77,7 @@ public class Junction : RoadNetworkElement, IMapPlacement
 
     public override void RotateAbout(double centerX, double centerY, double angle)
     {
-        double a = angle * Math.PI / 180, dx = referencePoint.X - centerX, dy = referencePoint.Y - centerY;
+        double a = angle / Geo.Deg, dx = referencePoint.X - centerX, dy = referencePoint.Y - centerY;
         referencePoint.Set(centerX + dx * Math.Cos(a) - dy * Math.Sin(a), centerY + dx * Math.Sin(a) + dy * Math.Cos(a), referencePoint.Z, Position.NormalizeAngle(referencePoint.AngleZ + angle));
         ReferencePointEdited(nameof(Position.AngleZ));
     }
@@ -120,7 +120,7 @@ public class Junction : RoadNetworkElement, IMapPlacement
     public IJunctionConnectionPointExtended CreateNewConnectionPointByPolarCoordinates(double phi, double radius)
     {
         var cp = new JunctionConnectionPoint(this, laneWidth);
-        double a = phi * Math.PI / 180;
+        double a = phi / Geo.Deg;
         cp.RelativePosition.Set(radius * Math.Cos(a), radius * Math.Sin(a), 0, Position.NormalizeAngle(phi));
         return Add(cp);
     }
@@ -128,7 +128,7 @@ public class Junction : RoadNetworkElement, IMapPlacement
     public IJunctionConnectionPointExtended CreateNewConnectionPointByAbsoluteCoordinates(double x, double y)
     {
         var (rx, ry) = ToRelative(x, y);
-        return CreateNewConnectionPointByPolarCoordinates(Math.Atan2(ry, rx) * 180 / Math.PI, Math.Sqrt(rx * rx + ry * ry));
+        return CreateNewConnectionPointByPolarCoordinates(Math.Atan2(ry, rx) * Geo.Deg, Math.Sqrt(rx * rx + ry * ry));
     }
 
     /// <summary>Adds a copy of the arm (position, lanes, border settings) to this junction.</summary>

@@ -41,15 +41,15 @@ public class JunctionConnectionPointPosition : JunctionPosition
     /// <summary>Direction of the arm from the reference point [°]; setting it also turns the arm's heading to it.</summary>
     public double Phi
     {
-        get => Math.Atan2(Y, X) * 180 / Math.PI;
-        set { double r = Radius, a = value * Math.PI / 180; X = r * Math.Cos(a); Y = r * Math.Sin(a); AngleZ = Position.NormalizeAngle(value); }
+        get => Math.Atan2(Y, X) * Geo.Deg;
+        set { double r = Radius, a = value / Geo.Deg; X = r * Math.Cos(a); Y = r * Math.Sin(a); AngleZ = Position.NormalizeAngle(value); }
     }
 
     /// <summary>Distance of the arm from the reference point [m].</summary>
     public double Radius
     {
         get => Math.Sqrt(X * X + Y * Y);
-        set { double a = Phi * Math.PI / 180; X = value * Math.Cos(a); Y = value * Math.Sin(a); }
+        set { double a = Phi / Geo.Deg; X = value * Math.Cos(a); Y = value * Math.Sin(a); }
     }
 
     private void PolarChanged() { OnPropertyChanged(nameof(Phi)); OnPropertyChanged(nameof(Radius)); }
@@ -209,7 +209,7 @@ public class JunctionConnectionPoint : ConnectionPoint, IJunctionConnectionPoint
 
     private void UpdateEdges()
     {
-        double a = absolute.AngleZ * Math.PI / 180, nx = -Math.Sin(a), ny = Math.Cos(a);
+        double a = absolute.AngleZ / Geo.Deg, nx = -Math.Sin(a), ny = Math.Cos(a);
         left.Set(absolute.X + nx * LeftWidth, absolute.Y + ny * LeftWidth, absolute.Z, absolute.AngleZ);
         right.Set(absolute.X - nx * RightWidth, absolute.Y - ny * RightWidth, absolute.Z, absolute.AngleZ);
         PositionChanged();
@@ -226,7 +226,7 @@ public class JunctionConnectionPoint : ConnectionPoint, IJunctionConnectionPoint
         {
             var p0 = (X: left.X, Y: left.Y); var p1 = (X: next.right.X, Y: next.right.Y);
             double chord = Math.Sqrt(Math.Pow(p1.X - p0.X, 2) + Math.Pow(p1.Y - p0.Y, 2));
-            double a0 = (absolute.AngleZ + 180) * Math.PI / 180, a1 = next.absolute.AngleZ * Math.PI / 180;
+            double a0 = (absolute.AngleZ + 180) / Geo.Deg, a1 = next.absolute.AngleZ / Geo.Deg;
             int steps = BorderType == BorderTypes.Spline ? 16 : 1;
             for (int i = 0; i <= steps; i++)
             {
@@ -240,7 +240,7 @@ public class JunctionConnectionPoint : ConnectionPoint, IJunctionConnectionPoint
                     double d00 = 6 * t * t - 6 * t, d10 = 3 * t * t - 4 * t + 1, d01 = -6 * t * t + 6 * t, d11 = 3 * t * t - 2 * t;
                     dx = d00 * p0.X + d10 * m0x + d01 * p1.X + d11 * m1x; dy = d00 * p0.Y + d10 * m0y + d01 * p1.Y + d11 * m1y;
                 }
-                double len = Math.Max(1e-9, Math.Sqrt(dx * dx + dy * dy)), tangent = Math.Atan2(dy, dx) * 180 / Math.PI;
+                double len = Math.Max(1e-9, Math.Sqrt(dx * dx + dy * dy)), tangent = Math.Atan2(dy, dx) * Geo.Deg;
                 borderPath.AbsoluteXYCoordinates.Add(new SplineVector(x, y, tangent));
                 linePath.AbsoluteXYCoordinates.Add(new SplineVector(x - LineMargin * dy / len, y + LineMargin * dx / len, tangent));
             }

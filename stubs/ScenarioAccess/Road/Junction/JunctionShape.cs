@@ -151,7 +151,7 @@ public class JunctionNodeSpline : JunctionNode
             if (next == null) yield break;
             var p0 = AbsolutePosition; var p1 = next.AbsolutePosition;
             double chord = Math.Sqrt(Math.Pow(p1.X - p0.X, 2) + Math.Pow(p1.Y - p0.Y, 2));
-            double a0 = (startAngle + Orientation) * Math.PI / 180, a1 = (tangent + Orientation) * Math.PI / 180;
+            double a0 = (startAngle + Orientation) / Geo.Deg, a1 = (tangent + Orientation) / Geo.Deg;
             for (int i = 1; i < Steps; i++)
             {
                 double t = (double)i / Steps, h00 = 2 * t * t * t - 3 * t * t + 1, h10 = t * t * t - 2 * t * t + t, h01 = -2 * t * t * t + 3 * t * t, h11 = t * t * t - t * t;

@@ -99,7 +99,7 @@ public abstract class Shape : OwnedElement, IShape
     {
         if (nodes.Count == 0) return;
         var (cx, cy) = NodeXY(nodes[0]);
-        double a = angle * Math.PI / 180;
+        double a = angle / Geo.Deg;
         foreach (var n in nodes.Skip(1))
         {
             var (x, y) = NodeXY(n);
@@ -291,7 +291,7 @@ public class RepeatingObject : ShapeObject
         get
         {
             var c = Owner?.Course;
-            double heading = c != null && c.Count > 1 ? Math.Atan2(c[1].Y - c[0].Y, c[1].X - c[0].X) * 180 / Math.PI : 0;
+            double heading = c != null && c.Count > 1 ? Math.Atan2(c[1].Y - c[0].Y, c[1].X - c[0].X) * Geo.Deg : 0;
             return Position.NormalizeAngle(heading + relativeAngleZ);
         }
     }
@@ -351,7 +351,7 @@ public class TrajectoryObject : ShapeObject
         for (int i = 1; i < c.Count; i++)
         {
             if (c[i] == c[i - 1]) continue;
-            double h = Math.Atan2(c[i].Y - c[i - 1].Y, c[i].X - c[i - 1].X) * 180 / Math.PI;
+            double h = Math.Atan2(c[i].Y - c[i - 1].Y, c[i].X - c[i - 1].X) * Geo.Deg;
             if (last.HasValue && Math.Abs(Position.NormalizeAngle(h - last.Value)) > MaxAngleChange) v |= TrajectoryViolationTypes.TooLargeChangeOfAngle;
             last = h;
         }

@@ -141,7 +141,7 @@ public class RoadObject : EnvironmentObject
         if (enableAbsoluteCoordinates || Road == null) return;
         var p = Road.ReferencelineCoordinatesInRange(s, s)?.OfType<SplineVector>().FirstOrDefault();
         if (p == null) return;
-        double t = p.Tangent * Math.PI / 180;
+        double t = p.Tangent / Geo.Deg;
         X = p.X - Math.Sin(t) * d;
         Y = p.Y + Math.Cos(t) * d;
     }
