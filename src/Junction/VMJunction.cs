@@ -1095,8 +1095,8 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Junction
         /// <param name="connectionPoint">The connection point.</param>
         public void RemoveConnectionPoint(VMJunctionConnectionPoint connectionPoint)
         {
-            var jud = EncapsulatedObject.DeleteConnectionPoint(connectionPoint.EncapsulatedObject as JunctionConnectionPoint);
-            if (jud)
+            var isDeleted = EncapsulatedObject.DeleteConnectionPoint(connectionPoint.EncapsulatedObject as JunctionConnectionPoint);
+            if (isDeleted)
             {
                 JunctionConnectionPoints.Remove(connectionPoint);
             }
