@@ -63,6 +63,8 @@ public class NetworkRulesTests : Host
         Assert.Same(route, Assert.Single(Manager.SelectedRoutes));
         Assert.Same(route.RouteSections[0], Grid.Shown);
         Assert.Equal(0, events);
+        Manager.RefreshProperties();
+        Assert.Same(route.RouteSections[0], Grid.Shown);
     }
 
     [Fact]

@@ -654,6 +654,12 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.RoadNetwork
 						selectedObjects.Add(item);
 					}
 					break;
+				case RoadNetworkSelectionTypes.RouteSection:
+					foreach (VMRouteSection item in SelectedRouteSections)
+					{
+						selectedObjects.Add(item);
+					}
+					break;
 				case RoadNetworkSelectionTypes.SignalGroup:
 					foreach (VMJunctionSignalGroup item in SelectedSignalGroups)
 					{
