@@ -170,17 +170,15 @@ namespace torneTec.QuaraRia.RoadGenerator.GUI.Road
                         }
                     }
                     break;
-                case NotifyCollectionChangedAction.Remove:
                 case NotifyCollectionChangedAction.Reset:
-                    if (e.Action == NotifyCollectionChangedAction.Reset)
+                    foreach (var item in this.Sceneries)
                     {
-                        foreach (var item in this.Sceneries)
-                        {
-                            item.Dispose();
-                        }
-                        this.Sceneries.Clear();
+                        item.Dispose();
                     }
-                    else if (e.OldItems.Count > 0)
+                    this.Sceneries.Clear();
+                    break;
+                case NotifyCollectionChangedAction.Remove:
+                    if (e.OldItems.Count > 0)
                     {
                         foreach (var environment in e.OldItems)
                         {
